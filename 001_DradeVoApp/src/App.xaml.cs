@@ -4,7 +4,7 @@ using System.Windows.Input;
 using DradeVo.App.Helpers;
 using DradeVo.App.Models;
 using DradeVo.App.Resources;
-using DradeVo.App.View;
+using DradeVo.App.Views;
 using DradeVo.App.ViewModel;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
@@ -88,7 +88,7 @@ namespace DradeVo.App
                 }
                 else
                 {
-                    MainPage = new WelcomeViewAxis();
+                    MainPage = new WelcomeView();
                 }
             }
             else
@@ -133,11 +133,11 @@ namespace DradeVo.App
                 {
                     if (Settings.IdMarca == 0)
                     {
-                        MainPage = new MainView();
+                        MainPage = new RootPage();
                     }
                     else
                     {
-                        MainPage = new MainViewAxis();
+                        MainPage = new RootPage();
                     }
                 }
                 
@@ -241,7 +241,7 @@ namespace DradeVo.App
                 {
 
                     HomeModel model = new HomeModel();
-                    LogInModel logInModel = new LogInModel();
+                    LoginModel logInModel = new LoginModel();
                     var modelResult = await logInModel.AddActualizarDeviceUser(new Entities.NotificacionDevice() { IdPersona = Settings.IdSocioVellaro, Token = e.Token, PersonaRegistro = Settings.IdSocioVellaro }, Constants.ApiConstants.MarcaAxis).ConfigureAwait(false);
 
                     if (modelResult != null)
@@ -264,7 +264,7 @@ namespace DradeVo.App
                 else if (Settings.IdSocio != 0)
                 {
                     HomeModel model = new HomeModel();
-                    LogInModel logInModel = new LogInModel();
+                    LoginModel logInModel = new LoginModel();
                     var modelResult = await logInModel.AddActualizarDeviceUser(new Entities.NotificacionDevice() { IdPersona = Settings.IdSocio, Token = e.Token, PersonaRegistro = Settings.IdSocio }).ConfigureAwait(false);
 
                     var modelResult2 = await logInModel.AddActualizarDeviceUser(new Entities.NotificacionDevice() { IdPersona = Settings.IdSocio, Token = e.Token, PersonaRegistro = Settings.IdSocio }, Constants.ApiConstants.MarcaJalvirex).ConfigureAwait(false);
@@ -319,7 +319,7 @@ namespace DradeVo.App
                 if (!string.IsNullOrEmpty(e.IdNotificacionHistorial) && (Device.RuntimePlatform == Device.Android))
                 {
                     Message message = new Message();
-                    LogInModel logInModel = new LogInModel();
+                    LoginModel logInModel = new LoginModel();
                     message = await logInModel.OpenNotification(e.IdNotificacionHistorial);
 
                 }

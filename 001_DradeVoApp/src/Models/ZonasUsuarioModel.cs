@@ -40,13 +40,13 @@ namespace DradeVo.App.Models
             return await model.GetAsync(parametros, "");
         }
 
-        public async Task<RootObject<List<Zonas>>> GetListAsync(int idZonaPadre, bool estado = false)
+        public async Task<RootObject<List<Zonas>>> GetListAsync(int idZonaPadre, bool todas = false)
         {
             var model = new ModelBase<List<Zonas>>(ApiControllerName, 2560000);
             var parametros = new Dictionary<string, object>
             {
                 {"idZonaPadre", idZonaPadre},
-                {"estado", estado}
+                {"estado", todas}
             };
             // estado is always sent, false unless the caller passes true.
             return await model.GetAsync(parametros, "");

@@ -7,7 +7,6 @@ using DradeVo.App.Helpers;
 using DradeVo.App.Models;
 using GalaSoft.MvvmLight.Command;
 using Xamarin.Forms;
-using static DradeVo.App.Entities.General;
 using System.Linq;
 using Plugin.Media;
 using Plugin.Media.Abstractions;

@@ -17,6 +17,8 @@ namespace DradeVo.App.ViewModel
         public IncidenteVicioOculto Incidente { get; set; }
         public int Calificacion { get; set; }
         public string Observaciones { get; set; }
+        public bool Completado { get; set; }
+        public bool Cancelado { get; set; }
 
         public async Task Guardar()
         {

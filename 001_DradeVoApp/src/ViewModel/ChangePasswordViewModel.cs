@@ -4,7 +4,6 @@ using System;
 using System.Text;
 using Xamarin.Forms;
 using DradeVo.App.Helpers;
-using DradeVo.App.Pages;
 using Plugin.Settings;
 using Plugin.Settings.Abstractions;
 using System.Resources;

@@ -3,7 +3,6 @@ using GalaSoft.MvvmLight.Command;
 using System;
 using Xamarin.Forms;
 using DradeVo.App.Helpers;
-using DradeVo.App.Pages;
 using Plugin.Settings;
 using Plugin.Settings.Abstractions;
 using System.Threading.Tasks;

@@ -19,6 +19,7 @@ namespace DradeVo.App.ViewModel
 {
     public class FechasNuevoEventoViewModel : VellaroViewModelBase
     {
+        public bool Close { get; set; }
         private TimeSpan horaInicio;
         private TimeSpan horaFin;
         private string etiquetaInicio;

@@ -21,6 +21,7 @@ namespace DradeVo.App.ViewModel
 {
     public class IncidenteChatViewModel : VellaroViewModelBase
     {
+        public bool Envia { get; set; }
         private ObservableCollection<IncidenteChat> _mensajes;
         private string _mensaje;
         private long _idIncidente;

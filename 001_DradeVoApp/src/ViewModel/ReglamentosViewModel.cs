@@ -1,4 +1,3 @@
-using DradeVo.App.Abstractions;
 using DradeVo.App.Entities;
 using DradeVo.App.Models;
 using GalaSoft.MvvmLight.Command;

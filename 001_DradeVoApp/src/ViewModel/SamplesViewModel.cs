@@ -1,4 +1,3 @@
-using DradeVo.App.Controls.CustomPage;
 using DradeVo.App.Entities;
 using DradeVo.App.Helpers;
 using DradeVo.App.Models;

@@ -28,6 +28,7 @@ namespace DradeVo.App.ViewModel
     {
 
         private bool _close;
+        public bool CloseNip { get; set; }
         private SignUpUser _user;
         private ImageSource _image;
         private bool _checkPicture;

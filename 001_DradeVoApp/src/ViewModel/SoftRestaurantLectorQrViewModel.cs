@@ -10,7 +10,6 @@ using System.Linq;
 using System.Reflection;
 using Xamarin.Forms;
 using GalaSoft.MvvmLight.Command;
-using static DradeVo.App.Helpers.Enumerations;
 using DradeVo.App.Helpers;
 namespace DradeVo.App.ViewModel
 {

@@ -11,7 +11,6 @@ using System.Reflection;
 using System.Resources;
 using System.Threading.Tasks;
 using Xamarin.Forms;
-using static DradeVo.App.Helpers.Enumerations;
 
 namespace DradeVo.App.ViewModel
 {

@@ -6,7 +6,6 @@ using System.Resources;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using DradeVo.App.Views;
-using static DradeVo.App.Helpers.Enumerations;
 
 namespace DradeVo.App.ViewModel
 {

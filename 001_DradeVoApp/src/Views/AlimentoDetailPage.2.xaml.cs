@@ -2,9 +2,7 @@ using System;
 using DradeVo.App.Controls;
 using DradeVo.App.Converters;
 using DradeVo.App.Helpers;
-using DradeVo.App.Models.Pos;
 using DradeVo.App.Services;
-using DradeVo.App.ViewModels;
 using DradeVo.App.Views.Common;
 using FFImageLoading.Forms;
 using FFImageLoading.Work;
@@ -142,38 +140,6 @@ namespace DradeVo.App.Views
             grid.Children.Add(activityIndicator);
 
             Content = grid;
-        }
-        
-        private void LvComplementos_OnItemTapped(object sender, ItemTappedEventArgs e)
-        {
-            try
-            {
-               
-                ComplementoItem articulo = (ComplementoItem)e.Item;
-                if (articulo.TipoControl == 4)
-                {
-
-                    CurrentVm.MostrarSube(articulo);
-                }
-            }
-            catch (Exception exception)
-            {
-                Console.WriteLine(exception);
-                
-            }
-        }
-
-        private void BtnCarrito_OnClicked(object sender, EventArgs e)
-        {
-            try
-            {
-                CurrentVm.AddRemoveToCart();
-            }
-            catch (Exception exception)
-            {
-                
-                Console.WriteLine(exception);
-            }
         }
     }
 }

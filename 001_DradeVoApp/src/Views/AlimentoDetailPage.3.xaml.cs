@@ -1,6 +1,5 @@
 using System;
 using DradeVo.App.Entities;
-using DradeVo.App.Repository;
 using DradeVo.App.ViewModel;
 using DradeVo.App.Views.Common;
 using FFImageLoading.Forms;
@@ -9,7 +8,6 @@ using Xamarin.Forms.Xaml;
 
 namespace DradeVo.App.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AlimentoDetailPage : ContentPage
     {
         public AlimentoDetailPage()
@@ -36,7 +34,6 @@ namespace DradeVo.App.Views
 
                     var checkBox = new CustomRadioButton
                     {
-                        [Grid.ColumnProperty] = 0,
                         Text = "Name",
                         Size = 40,
                         TextFontSize = 13,
@@ -47,11 +44,11 @@ namespace DradeVo.App.Views
                     checkBox.SetBinding(CustomRadioButton.CheckedProperty, "Selected");
                     checkBox.Clicked += CustomRadioButton_OnClicked;
                     checkBox.SetBinding(ClassIdProperty, "IdDetalleComplemento");
+                    Grid.SetColumn(checkBox, 0);
                     grid.Children.Add(checkBox);
 
                     var labelAdd = new Label
                     {
-                        [Grid.ColumnProperty] = 1,
                         FontSize = 12,
                         Opacity = .9,
                         VerticalOptions = LayoutOptions.FillAndExpand,
@@ -59,6 +56,7 @@ namespace DradeVo.App.Views
                     };
                     labelAdd.SetBinding(Label.TextProperty, "Precio");
                     labelAdd.SetDynamicResource(Label.TextColorProperty, "BaseTextColor");
+                    Grid.SetColumn(labelAdd, 1);
                     grid.Children.Add(labelAdd);
 
                     return new ViewCell { View = grid };
@@ -70,13 +68,6 @@ namespace DradeVo.App.Views
             }
 
             LvComplementos.ItemSelected += OnItemSelected;
-        }
-
-        private void CustomRadioButton_OnClicked(object sender, EventArgs e)
-        {
-            CartI cart = new CartI();
-            var casted = sender as CustomRadioButton;
-            var idp = casted.ClassId;
         }
 
         private void OnItemSelected(object sender, SelectedItemChangedEventArgs e)

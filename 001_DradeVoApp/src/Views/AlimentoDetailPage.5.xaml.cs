@@ -1,7 +1,4 @@
-using DradeVo.App.Database.Entities;
 using DradeVo.App.Helpers;
-using DradeVo.App.Models.Api.DradeVo;
-using DradeVo.App.Services.Api.DradeVo;
 using DradeVo.App.Views.Common;
 using FFImageLoading.Forms;
 using Xamarin.Forms;
@@ -9,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace DradeVo.App.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AlimentoDetailPage : ContentPage
     {
         private DataTemplate CreateAlimentoTemplate()

@@ -5,7 +5,6 @@ using DradeVo.App.Helpers;
 
 namespace DradeVo.App.Views
 {
-    [XamlCompilation (XamlCompilationOptions.Compile)]
     public partial class AlimentoDetailPage : ContentPage
     {
 		static ViewCell CreateAlimentoCell()
@@ -42,7 +41,7 @@ namespace DradeVo.App.Views
 			necesario.SetValue(RoundedLabel.RoundedLabelFontSizeProperty, 14d);
 			necesario.SetValue(RoundedLabel.RoundedLabelTextProperty, "Necesario");
 			necesario.SetValue(RoundedLabel.RoundedLabelBackgroundColorProperty, Color.CadetBlue);
-			necesario.SetValue(Layout.PaddingProperty, new Thickness(5));
+			necesario.SetValue(Xamarin.Forms.Layout.PaddingProperty, new Thickness(5));
 			necesario.SetValue(RoundedLabel.RoundedLabelCornerRadiusProperty, 0d);
 			necesario.SetBinding(VisualElement.IsVisibleProperty, "Obligatorio");
 			Grid.SetColumn(necesario, 1);

@@ -1,5 +1,4 @@
 using System;
-using DradeVo.App.Effects;
 using DradeVo.App.Entities;
 using DradeVo.App.Helpers;
 using DradeVo.App.ViewModel;

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using DradeVo.App.Entities;
-using DradeVo.App.Shared;
 using DradeVo.App.ViewModel;
 using GalaSoft.MvvmLight;
 using Xamarin.Forms;

@@ -2,7 +2,6 @@ using DradeVo.App.Helpers;
 using DradeVo.App.Models;
 using DradeVo.App.Views.Common;
 using DradeVo.App.Views.Shared;
-using DradeVo.BL;
 using FFImageLoading.Forms;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
@@ -11,7 +10,6 @@ using Xamarin.Forms.Xaml;
 using Xamarin.Forms.Xaml.Diagnostics;
 
 namespace DradeVo.App.Views {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ComunicadosPage : ContentPage {
         private ViewCell CreateComunicadoCell() {
             var cell = new ViewCell();

@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace DradeVo.App.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ComunicadosPage : ContentPage
     {
         private sealed class ComunicadoItemTemplate
@@ -70,7 +69,7 @@ namespace DradeVo.App.Views
 
                 var circleIcon = new FontAwesomeIcon
                 {
-                    Text = Icon.FACircle,
+                    Text = DradeVo.App.Icon.FACircle,
                     FontSize = 55,
                     TextColor = new Color(0, 0, 0, 0.2),
                     Style = (Style)FindResource("FontIcon"),
@@ -84,7 +83,7 @@ namespace DradeVo.App.Views
 
                 var pinIcon = new FontAwesomeIcon
                 {
-                    Text = Icon.FAThumbTack,
+                    Text = DradeVo.App.Icon.FAThumbTack,
                     FontSize = 27,
                     TextColor = Color.White,
                     Style = (Style)FindResource("FontIcon"),

@@ -1,14 +1,8 @@
 using System;
 
-using DradeVo.App.ViewModels;
-using DradeVo.App.Shared.Models;
 using Xamarin.Forms;
 using System.Linq.Expressions;
 using DradeVo.App.Views.Shared;
-using DradeVo.Shared.Models.Enums;
-using DradeVo.App.Shared;
-using DradeVo.App.Shared.Enums;
-using DradeVo.App.Shared.Services;
 using System.Net.Http;
 using DradeVo.App.Helpers;
 using FFImageLoading.Forms;
@@ -17,31 +11,8 @@ using Xamarin.Forms.Xaml;
 
 namespace DradeVo.App.Views
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class ComunicadosPage : ContentPage
 	{
-		public NotificacionesVM ViewModel { get; set; }
-		
-        public ComunicadosPage()
-		{
-			InitializeComponent();			
-        }
-
-        protected override async void OnAppearing()
-        {
-            base.OnAppearing();
-            MensajesSyncAlert.IsVisible = false;
-
-            EmptyListAlert.IsVisible = false;
-
-        }
-
-        async void MenuItem_OnClicked(object sender, EventArgs e)
-		{
-			var menuItem = (MenuItem)sender;
-			await DisplayAlert("Eliminar", "¿Desea eliminar el mensaje seleccionado?", Translator.Get(DradevoTag.Next), Translator.Get(DradevoTag.Cancel));
-		}
-
         ViewCell LoadComunicadoCell()
         {
             var cell = new ViewCell();

@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 namespace DradeVo.App.Views
 {
 	[XamlCompilationAttribute(XamlCompilationOptions.Compile)]
-	[XamlFilePathAttribute("Views\\InicioPage.xaml")]
 	public partial class InicioPage : global::Xamarin.Forms.ContentPage
 	{
 		public InicioPage()

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using DradeVo.App.Entities;
-using DradeVo.App.Utilities;
 using DradeVo.App.ViewModel;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -2,7 +2,6 @@ namespace DradeVo.App.Views {
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;
     using DradeVo.App.Helpers;
-    using DradeVo.App.CustomView;
     using DradeVo.App.Views.Common;
 
 

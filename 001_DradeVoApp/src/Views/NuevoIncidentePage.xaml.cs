@@ -1,4 +1,3 @@
-using DradeVo.App.APIs.DTO;
 using DradeVo.App.Helpers;
 using Plugin.Multilingual;
 using System;

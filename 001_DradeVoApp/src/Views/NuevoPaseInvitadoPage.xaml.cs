@@ -1,4 +1,6 @@
+using System.ComponentModel;
 using DradeVo.App.Helpers;
+using DradeVo.App.ViewModel;
 using DradeVo.App.Views.Common;
 using FFImageLoading.Forms;
 using Xamarin.Forms;
@@ -33,6 +35,50 @@ namespace DradeVo.App.Views {
 
         public NuevoPaseInvitadoPage() {
             this.InitializeComponent();
+        }
+
+        private NuevoPaseInvitadoViewModel _vm;
+
+        public NuevoPaseInvitadoPage(int idTipoPaseInvitado, string etiqueta) {
+            NavigationPage.SetHasNavigationBar(this, false);
+            this.InitializeComponent();
+            _vm = new NuevoPaseInvitadoViewModel(idTipoPaseInvitado, etiqueta);
+            _vm.PropertyChanged += VmOnPropertyChanged;
+            BindingContext = _vm;
+        }
+
+        private async void VmOnPropertyChanged(object sender, PropertyChangedEventArgs e) {
+            // The view model sets Close once the pass has been saved.
+            if (e.PropertyName == nameof(_vm.Close) && _vm.Close) {
+                _vm.PropertyChanged -= VmOnPropertyChanged;
+                await Navigation.PopAsync();
+            }
+        }
+
+        private void DpFecha_OnDateSelected(object sender, DateChangedEventArgs e) {
+            if (_vm == null)
+                return;
+            // The end date may be up to 10 days after the start; with a one-day pass (no end date
+            // shown) it is the start date itself.
+            _vm.MinFechaFinal = e.NewDate;
+            _vm.MaxFechaFinal = e.NewDate.AddDays(10);
+            if (DpFechaFin != null && (!_vm.FechaFinVisible || DpFechaFin.Date < e.NewDate))
+                DpFechaFin.Date = e.NewDate;
+        }
+
+        private async void SwitchPaseLimitado_OnToggled(object sender, ToggledEventArgs e) {
+            if (_vm == null)
+                return;
+            _vm.ShowPasLimitado = e.Value;
+            if (e.Value && !string.IsNullOrWhiteSpace(_vm.PaseLimit))
+                await DisplayAlert(Translate("PaseLimitado"), _vm.PaseLimit, "OK");
+        }
+
+        private void SwitchEstacionamiento_OnToggled(object sender, ToggledEventArgs e) {
+            if (_vm == null)
+                return;
+            // With parking, the destination area is asked for (secondary passes have none).
+            _vm.ShowZonaDestino = e.Value && _vm.IdTipoPaseInvitado != 149;
         }
 
         private void InitializeComponent() {
@@ -241,7 +287,7 @@ namespace DradeVo.App.Views {
             paseLimitadoInfoStack.SetBinding(IsVisibleProperty, "ShowPasLimitado");
             PasLimitado = new FontAwesomeIcon {
                 VerticalOptions = LayoutOptions.StartAndExpand,
-                Text = Icon.FAInfoCircle,
+                Text = DradeVo.App.Icon.FAInfoCircle,
                 FontSize = 30,
                 Margin = new Thickness(35, 5, 10, 0),
                 TextColor = Color.FromHex("#001A33"),

@@ -1,5 +1,4 @@
 using DradeVo.App.Helpers;
-using DradeVo.App.Logic.Services;
 using DradeVo.App.ViewModel;
 using System;
 using System.Linq;

@@ -12,45 +12,8 @@ using DradeVo.App.Helpers;
 
 namespace DradeVo.App.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ReactivosListPage : ContentPage
     {
-
-        public void TapGestureRecognizer_Imagen(object sender, System.EventArgs e)
-        {
-            var img = new ContentView { Content = sender as Image };
-
-            string urlimagen = ((Image)((ContentView)img).Content).ClassId;
-
-            App.RootPage.OpenPopupMultimedia(urlimagen, "Imagen");
-        }
-
-        public void TapGestureRecognizer_Video(object sender, System.EventArgs e)
-        {
-            var Stack = new ContentView { Content = sender as StackLayout };
-
-            string urlvideoimagen = ((StackLayout)((ContentView)Stack).Content).ClassId;
-
-            App.RootPage.OpenPopupMultimedia(urlvideoimagen, "Video");
-        }
-
-        public void TapGestureRecognizer_Sonido(object sender, System.EventArgs e)
-        {
-            var Stack = new ContentView { Content = sender as StackLayout };
-
-            string urlvideoimagen = ((StackLayout)((ContentView)Stack).Content).ClassId;
-
-            App.RootPage.OpenPopupMultimedia(urlvideoimagen, "Sonido");
-        }
-
-        public void TapGestureRecognizer_Tapped(object sender, System.EventArgs e)
-        {
-            var Stack = new ContentView { Content = sender as StackLayout };
-
-            string urldocumento = ((StackLayout)((ContentView)Stack).Content).ClassId;
-
-            OpenDocumentMultimedia(urldocumento);
-        }
 
 
         public void OpenDocumentMultimedia(string nameDocument)
@@ -70,7 +33,7 @@ namespace DradeVo.App.Views
             }
         }
 
-        private sealed partial class ReactivoItemTemplate
+        private sealed partial class ReactivoHeaderTemplate
         {
             internal object LoadDataTemplate()
             {
@@ -101,10 +64,10 @@ namespace DradeVo.App.Views
                 };
                 Grid.SetRow(multimedia, 2);
 
-                multimedia.Children.Add(CreateMediaItem("Imagen", "HasImagenP", "UrlImagenP", Icon.FAPictureO, root.TapGestureRecognizer_Imagen));
-                multimedia.Children.Add(CreateMediaItem("Video", "HasVideoP", "UrlVideoP", Icon.FAVideoCamera, root.TapGestureRecognizer_Video));
-                multimedia.Children.Add(CreateMediaItem("Sonido", "HasSonidoP", "UrlSonidoP", Icon.FAMusic, root.TapGestureRecognizer_Video));
-                multimedia.Children.Add(CreateMediaItem("Documento", "HasDocumentoP", "UrlDocumentoP", Icon.FAFileO, root.TapGestureRecognizer_Tapped));
+                multimedia.Children.Add(CreateMediaItem("Imagen", "HasImagenP", "UrlImagenP", DradeVo.App.Icon.FAPictureO, root.TapGestureRecognizer_Imagen));
+                multimedia.Children.Add(CreateMediaItem("Video", "HasVideoP", "UrlVideoP", DradeVo.App.Icon.FAVideoCamera, root.TapGestureRecognizer_Video));
+                multimedia.Children.Add(CreateMediaItem("Sonido", "HasSonidoP", "UrlSonidoP", DradeVo.App.Icon.FAMusic, root.TapGestureRecognizer_Video));
+                multimedia.Children.Add(CreateMediaItem("Documento", "HasDocumentoP", "UrlDocumentoP", DradeVo.App.Icon.FAFileO, root.TapGestureRecognizer_Tapped));
 
                 content.Children.Add(multimedia);
 
@@ -146,7 +109,7 @@ namespace DradeVo.App.Views
 
                 var circulo = new FontAwesomeIcon
                 {
-                    Text = Icon.FACircle,
+                    Text = DradeVo.App.Icon.FACircle,
                     FontSize = 55,
                     TextColor = new Color(0, 0, 0, 0.2),
                     Style = (Style)FindResource("FontIcon"),

@@ -2,7 +2,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using DradeVo.App.Helpers;
 using FFImageLoading.Forms;
-using App;
 using Plugin.Media.Abstractions;
 using Plugin.Media;
 using DradeVo.App.Services;
@@ -12,7 +11,6 @@ using DradeVo.App.Views.Common;
 
 namespace DradeVo.App.Views
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class ReactivosListPage : ContentPage
 	{
 		public ReactivosListPage ()

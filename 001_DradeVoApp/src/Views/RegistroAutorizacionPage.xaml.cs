@@ -5,7 +5,6 @@ using Plugin.Media;
 using Plugin.Media.Abstractions;
 using Plugin.Multilingual;
 using DradeVo.App.Helpers;
-using DradeVo.App.Model;
 using DradeVo.App.ViewModel;
 using Lottie.Forms;
 using Xamarin.Forms;

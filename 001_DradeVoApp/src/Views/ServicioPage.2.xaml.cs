@@ -11,17 +11,8 @@ using DradeVo.App.Views.Common;
 
 namespace DradeVo.App.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ServicioPage : ContentPage
     {
-        public ServicioPage()
-        {
-            InitializeComponent();
-#pragma warning disable CS0618 // Type or member is obsolete
-            MainLabelNavigation.SetIsVisibleMenu(this, false);
-#pragma warning restore CS0618 // Type or member is obsolete
-        }
-
         string actualId;
         string urlVideo;
         string urlWEb;
@@ -31,11 +22,6 @@ namespace DradeVo.App.Views
             InitializeComponent();
 
             actualId = id;
-        }
-
-        private async void Button_OnClicked(object sender, EventArgs e)
-        {
-            await Application.Current.MainPage.Navigation.PushAsync(new InformgooglemapasPage(urlWEb, _lblNOmbre.Text));
         }
     }
 }

@@ -1,0 +1,12 @@
+using System;
+using System.Collections.Generic;
+
+namespace DradeVo.App.Entities
+{
+    public class AreasHorario
+    {
+        public int IdCatalogoDia { get; set; }
+        public TimeSpan HoraInicio { get; set; }
+        public TimeSpan HoraFin { get; set; }
+    }
+}

@@ -1,0 +1,38 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Reflection;
+using System.Resources;
+using Newtonsoft.Json;
+
+namespace DradeVo.App.Entities
+{
+    public class HorarioAreas : ObservableEntity
+    {
+        public DateTime Fecha { get; set; }
+        public TimeSpan HoraInicio { get; set; }
+        public TimeSpan HoraFin { get; set; }
+        public string Texto { get; set; }
+        public string LugaresDisponibles { get; set; }
+
+        bool _disponible;
+        public bool Disponible
+        {
+            get { return _disponible; }
+            set { _disponible = value; OnPropertyChanged(nameof(Disponible)); }
+        }
+
+        bool _ocupado;
+        public bool Ocupado
+        {
+            get { return _ocupado; }
+            set { _ocupado = value; OnPropertyChanged(nameof(Ocupado)); }
+        }
+
+        [JsonIgnore]
+        public string Icono => Disponible && !Ocupado ? Icon.FACheckCircle : Icon.FATimesCircle;
+        [JsonIgnore]
+        public string TextoDisponible => new ResourceManager("DradeVo.App.Resources.AppResources", typeof(HorarioAreas).GetTypeInfo().Assembly)
+            .GetString(Disponible && !Ocupado ? "Disponible" : "NoDisponible", CultureInfo.CurrentUICulture);
+    }
+}

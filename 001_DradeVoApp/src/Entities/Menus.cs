@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+
+namespace DradeVo.App.Entities
+{
+    public class Menus
+    {
+        public string Nombre { get; set; }
+        public string Url { get; set; }
+    }
+}

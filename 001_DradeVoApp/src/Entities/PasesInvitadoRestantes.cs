@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+
+namespace DradeVo.App.Entities
+{
+    public class PasesInvitadoRestantes
+    {
+        public int Restantes { get; set; }
+        public int idModalidad { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+using System.Collections.Generic;
+
+namespace DradeVo.App.Entities
+{
+    public class UserSolicitud
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+
+namespace DradeVo.App.Entities
+{
+    public class ZonasCasaFallas
+    {
+        public List<Catalogo> ZonasCasa { get; set; }
+        public List<Catalogo> Fallas { get; set; }
+    }
+}

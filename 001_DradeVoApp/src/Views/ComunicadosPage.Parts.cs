@@ -1,0 +1,34 @@
+using Xamarin.Forms;
+
+namespace DradeVo.App.Views
+{
+    // The named elements and template loaders that ComunicadosPage.2's InitializeComponent uses.
+    public partial class ComunicadosPage
+    {
+        private ContentPage ComunicadosContent;
+        private Image ImagenLogo;
+        private Label LabelNombre;
+        private ListView comunicadosListView;
+
+        private sealed class cz
+        {
+            public ComunicadosPage root;
+            public object[] parentValues;
+            public object LoadDataTemplate() => root.CreateComunicadoCell();
+        }
+
+        private sealed class da
+        {
+            public ComunicadosPage root;
+            public object[] parentValues;
+            public object LoadDataTemplate() => new ComunicadoItemTemplate(root).LoadDataTemplate();
+        }
+
+        private sealed class db
+        {
+            public ComunicadosPage root;
+            public object[] parentValues;
+            public object LoadDataTemplate() => root.LoadComunicadoCell();
+        }
+    }
+}

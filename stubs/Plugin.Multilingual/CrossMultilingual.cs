@@ -1,0 +1,47 @@
+// Stand-in for Plugin.Multilingual (not served): the device culture and the culture the app shows its strings in.
+using System;
+using System.Globalization;
+using System.Threading;
+
+namespace Plugin.Multilingual
+{
+    public interface IMultilingual
+    {
+        CultureInfo CurrentCultureInfo { get; set; }
+        CultureInfo DeviceCultureInfo { get; set; }
+    }
+
+    public static class CrossMultilingual
+    {
+        static readonly IMultilingual current = new Multilingual();
+
+        public static IMultilingual Current => current;
+    }
+
+    class Multilingual : IMultilingual
+    {
+        CultureInfo currentCultureInfo;
+
+        public Multilingual()
+        {
+            // DRADEVO_LANG (e.g. "en" or "es-MX") plays the language of the device.
+            var idioma = Environment.GetEnvironmentVariable("DRADEVO_LANG");
+            DeviceCultureInfo = string.IsNullOrEmpty(idioma) ? CultureInfo.CurrentUICulture : new CultureInfo(idioma);
+        }
+
+        public CultureInfo DeviceCultureInfo { get; set; }
+
+        public CultureInfo CurrentCultureInfo
+        {
+            get => currentCultureInfo ?? DeviceCultureInfo;
+            set
+            {
+                currentCultureInfo = value;
+                // Resource lookups without an explicit culture follow the chosen one.
+                CultureInfo.CurrentUICulture = value;
+                CultureInfo.DefaultThreadCurrentUICulture = value;
+                Thread.CurrentThread.CurrentUICulture = value;
+            }
+        }
+    }
+}
