@@ -641,7 +641,7 @@ namespace DradeVo.Host
                     if (itemIndex < 0 || itemIndex >= rows.Count) throw new ArgumentException($"The list has {rows.Count} items.");
                     if (Tappable(rows[itemIndex].View)) Activate(rows[itemIndex].View);
                     if (iv is SelectableItemsView sv && sv.SelectionMode != SelectionMode.None) sv.SelectedItem = rows[itemIndex].Item;
-                    if (iv is CarouselView carousel) carousel.Position = itemIndex;
+                    if (iv is Xamarin.Forms.CarouselView carousel) carousel.Position = itemIndex;
                 }
             });
         }

@@ -15,7 +15,7 @@ namespace DradeVo.App.Entities
         [JsonIgnore]
         public bool EstadoBool => Estado;
         [JsonIgnore]
-        public string Icono => Estado ? Icon.FACheckCircle : Icon.FATimesCircle;
+        public string Icono { get; set; }
         [JsonIgnore]
         public Color IconoColor => Estado ? Color.Green : Color.Red;
     }

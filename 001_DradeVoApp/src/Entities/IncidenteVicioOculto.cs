@@ -14,6 +14,7 @@ namespace DradeVo.App.Entities
         public string Estatus { get; set; }
         public bool Atendido { get; set; }
         public DateTime FechaReporte { get; set; }
+        public DateTime? FechaCita { get; set; }
 
         [JsonIgnore]
         public string FechaReporteStringShort => FechaReporte.ToString("dd/MM/yyyy");

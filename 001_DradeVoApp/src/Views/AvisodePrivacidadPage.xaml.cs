@@ -12,7 +12,7 @@ namespace DradeVo.App.Views
         public bool perfil { get; set; }
         public AvisodePrivacidadPage()
         {
-            NavigationPage.SetHasNavigationBar(this, false);
+            Xamarin.Forms.NavigationPage.SetHasNavigationBar(this, false);
             InitializeComponent();
             Aceptado = false;
             Loading.IsVisible = true;

@@ -15,7 +15,7 @@ namespace DradeVo.App.Views {
 
         public CarritoPage() {
             // The system bar is hidden because the layout draws its own header.
-            NavigationPage.SetHasNavigationBar(this, false);
+            Xamarin.Forms.NavigationPage.SetHasNavigationBar(this, false);
             InitializeComponent();
             _vm = new CarritoViewModel();
             BindingContext = _vm;

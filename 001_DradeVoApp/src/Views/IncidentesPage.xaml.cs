@@ -17,7 +17,7 @@ namespace DradeVo.App.Views
 
         public IncidentesPage()
         {
-            NavigationPage.SetHasNavigationBar(this, false);
+            Xamarin.Forms.NavigationPage.SetHasNavigationBar(this, false);
             InitializeComponent();
             _vm = new IncidentesViewModel();
             BindingContext = _vm;
@@ -45,7 +45,7 @@ namespace DradeVo.App.Views
         private async void ListView_OnItemTapped(object sender, ItemTappedEventArgs e)
         {
 
-            var id = ((Incidentes)((ListView)sender).SelectedItem).IdIncidente;
+            var id = ((Incidentes)((Xamarin.Forms.ListView)sender).SelectedItem).IdIncidente;
 
             var page = new IncidentePage(new IncidenteViewModel(id));
 

@@ -35,7 +35,7 @@ namespace DradeVo.App.Views
             {
                 if (Favorito)
                 {
-                    FavIcon.Text = Icon.FAHeartO;
+                    FavIcon.Text = DradeVo.App.Icon.FAHeartO;
                     Favorito = false;
 
                     vm.PaseInvitado.Favorito = false;
@@ -44,7 +44,7 @@ namespace DradeVo.App.Views
                 }
                 else
                 {
-                    FavIcon.Text = Icon.FAHeart;
+                    FavIcon.Text = DradeVo.App.Icon.FAHeart;
                     Favorito = true;
 
                     vm.PaseInvitado.Favorito = true;
@@ -78,7 +78,7 @@ namespace DradeVo.App.Views
 
             if (e.PropertyName == "PaseInvitado")
             {
-                FavIcon.Text = vm.PaseInvitado.Favorito == true ? Icon.FAHeart : Icon.FAHeartO;
+                FavIcon.Text = vm.PaseInvitado.Favorito == true ? DradeVo.App.Icon.FAHeart : DradeVo.App.Icon.FAHeartO;
                 Favorito = vm.PaseInvitado.Favorito == true;
             }
         }

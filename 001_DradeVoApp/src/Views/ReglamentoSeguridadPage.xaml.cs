@@ -1,6 +1,7 @@
 using System;
 using DradeVo.App.ViewModel;
 using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
 using DradeVo.App.Entities;
 using DradeVo.App.Helpers;
 
