@@ -1,3 +1,4 @@
+using System.Threading;
 // Stands in for the DradeVo REST server: every controller the app calls under /api/{Controller}
 // and the OAuth-style token endpoint at /token, over an in-memory store loaded from seed.json.
 using System.Globalization;
@@ -14,6 +15,11 @@ namespace DradeVo.Api
     public static class ApiServer
     {
         /// <summary>Starts the server and returns the running app (read app.Urls for the bound address; StopAsync to end it).</summary>
+        static int inFlight;
+
+        /// <summary>Requests being answered now (the host waits for them before it calls the app idle).</summary>
+        public static int InFlight => Volatile.Read(ref inFlight);
+
         public static async Task<WebApplication> StartAsync(string url = "http://127.0.0.1:0", string seedPath = null)
         {
             var builder = WebApplication.CreateBuilder(new WebApplicationOptions { ContentRootPath = AppContext.BaseDirectory });
@@ -22,6 +28,12 @@ namespace DradeVo.Api
             var app = builder.Build();
             var store = Store.Load(seedPath ?? Path.Combine(AppContext.BaseDirectory, "seed.json"));
             var api = new Handlers(store);
+            app.Use(async (http, next) =>
+            {
+                Interlocked.Increment(ref inFlight);
+                try { await next(http); }
+                finally { Interlocked.Decrement(ref inFlight); }
+            });
 
             app.MapPost("/token", async (HttpContext http) =>
             {

@@ -91,15 +91,15 @@ namespace DradeVo.Host
             if (IsUiThread) throw new InvalidOperationException("Pump is called from outside the UI thread.");
             var total = Stopwatch.StartNew();
             var calm = Stopwatch.StartNew();
-            long pool = ThreadPool.CompletedWorkItemCount, last = Interlocked.Read(ref _lastRun);
+            long last = Interlocked.Read(ref _lastRun);
             bool collected = false;
             while (total.Elapsed < timeout)
             {
                 Thread.Sleep(15);
-                long p = ThreadPool.CompletedWorkItemCount, l = Interlocked.Read(ref _lastRun);
-                if (_busy || _queue.Count > 0 || p != pool || l != last || ThreadPool.PendingWorkItemCount > 0)
+                long l = Interlocked.Read(ref _lastRun);
+                if (_busy || _queue.Count > 0 || l != last || DradeVo.Api.ApiServer.InFlight > 0)
                 {
-                    pool = p; last = l;
+                    last = l;
                     calm.Restart();
                     continue;
                 }
@@ -180,8 +180,24 @@ namespace DradeVo.Host
             return new MemoryStream(await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false));
         }
 
-        public IIsolatedStorageFile GetUserStoreForApplication() =>
-            throw new NotSupportedException("Application.Properties storage is not part of the host (the app does not use it).");
+        public IIsolatedStorageFile GetUserStoreForApplication() => new FolderStore();
+
+        // The app's own storage (image cache, Application.Properties) in a folder under the temp directory.
+        sealed class FolderStore : IIsolatedStorageFile
+        {
+            static readonly string Root = Path.Combine(Path.GetTempPath(), "dradevo-store");
+            static string P(string path) => Path.Combine(Root, path);
+            public Task CreateDirectoryAsync(string path) { Directory.CreateDirectory(P(path)); return Task.CompletedTask; }
+            public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(P(path)));
+            public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(File.Exists(P(path)));
+            public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult(new DateTimeOffset(File.GetLastWriteTimeUtc(P(path))));
+            public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) => OpenFileAsync(path, mode, access, FileShare.Read);
+            public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share)
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(P(path)));
+                return Task.FromResult<Stream>(new FileStream(P(path), mode, access, share));
+            }
+        }
 
         public void OpenUriAction(Uri uri) => _openUri(uri);
 
