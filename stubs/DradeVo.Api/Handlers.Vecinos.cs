@@ -52,6 +52,8 @@ namespace DradeVo.Api
         {
             var o = (JObject)n.DeepClone();
             o.Remove("Ocultos");
+            o.Remove("Respuestas");
+            o["Contestar"] = Bo(n["Contestar"]) && !(n["Respuestas"] as JArray ?? new JArray()).Any(r => L(r["IdUser"]) == c.UserId);
             o["FechaString"] = FechaLarga(D(n["Fecha"]), c.Lang);
             o["HasArchivo"] = !string.IsNullOrEmpty(S(n["UrlPfd"]));
             o["HasVideo"] = !string.IsNullOrEmpty(S(n["UrlVideo"]));
@@ -277,6 +279,15 @@ namespace DradeVo.Api
                 if (n == null || !Visible(n, c)) return R.Err("El comunicado no existe.");
                 var ocultos = n["Ocultos"] as JArray ?? (JArray)(n["Ocultos"] = new JArray());
                 ocultos.Add(c.UserId);
+                return R.Ok(1);
+            });
+            On("POST", "ComunicadosApi", c =>
+            {
+                var n = db.Find("Comunicados", "IdNotificacion", c.Long("idNotificacion") ?? 0);
+                if (n == null || !Visible(n, c)) return R.Err("El comunicado no existe.");
+                if (!Bo(ComunicadoOut(n, c)["Contestar"])) return R.Err("El comunicado no tiene una propuesta por contestar.");
+                var respuestas = n["Respuestas"] as JArray ?? (JArray)(n["Respuestas"] = new JArray());
+                respuestas.Add(new JObject { ["IdUser"] = c.UserId, ["Aceptado"] = c.Bool("aceptado") ?? false, ["Fecha"] = Iso(DateTime.Now) });
                 return R.Ok(1);
             });
 

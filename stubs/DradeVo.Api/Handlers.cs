@@ -220,7 +220,7 @@ namespace DradeVo.Api
                     ["NotificacionesTitular"] = true,
                     ["NumeroAccion"] = numero,
                     ["Residenciales"] = new JArray(idZona),
-                    ["Zonas"] = new JArray(n["Zonas"] ?? new JArray()),
+                    ["Zonas"] = (n["Zonas"] as JArray ?? new JArray()).DeepClone(),
                     ["FirstEnterNip"] = conNip
                 };
                 if (conNip) u["Password"] = nip;

@@ -360,6 +360,11 @@ namespace DradeVo.Host
                     var names = (Dictionary<object, string>)typeof(NameScope).GetField("_values", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(scope);
                     if (names.TryGetValue(e, out var name)) return name;
                 }
+            // Pages built in C# keep their controls in fields: the field's name stands for x:Name.
+            for (var p = e.Parent; p != null; p = p.Parent)
+                if (p is Page)
+                    return p.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance)
+                        .FirstOrDefault(f => !f.FieldType.IsValueType && ReferenceEquals(f.GetValue(p), e))?.Name;
             return null;
         }
 

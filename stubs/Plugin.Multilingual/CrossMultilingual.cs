@@ -24,9 +24,11 @@ namespace Plugin.Multilingual
 
         public Multilingual()
         {
-            // DRADEVO_LANG (e.g. "en" or "es-MX") plays the language of the device.
+            // DRADEVO_LANG (e.g. "en" or "es-MX") plays the language of the device; without it the
+            // machine's language, or Spanish (the app's own language) where the machine has none.
             var idioma = Environment.GetEnvironmentVariable("DRADEVO_LANG");
-            DeviceCultureInfo = string.IsNullOrEmpty(idioma) ? CultureInfo.CurrentUICulture : new CultureInfo(idioma);
+            DeviceCultureInfo = !string.IsNullOrEmpty(idioma) ? new CultureInfo(idioma)
+                : CultureInfo.CurrentUICulture.Name != "" ? CultureInfo.CurrentUICulture : new CultureInfo("es-MX");
         }
 
         public CultureInfo DeviceCultureInfo { get; set; }

@@ -78,7 +78,7 @@ namespace DradeVo.App.ViewModel
         {
             if (!this.IsInDesignMode)
             {
-                RecordarContrasena = DradeVo.App.Helpers.Settings.RecordarContrasena;
+                _recordarContrasena = DradeVo.App.Helpers.Settings.RecordarContrasena;
                 if (DradeVo.App.Helpers.Settings.Confirmado)
                 {
                     if (!string.IsNullOrWhiteSpace(DradeVo.App.Helpers.Settings.Token))

@@ -35,20 +35,18 @@ namespace DradeVo.App.Views
                 Device.OpenUri(new Uri(LblPaginaWeb.Text));
             }));
 
-            // All three phone rows dial Telefono1, so Tel2 and Tel3 are extra tap targets for the
-            // same number.
             Tel1.GestureRecognizers.Add(new TapGestureRecognizer((t =>
             {
                Device.OpenUri((new Uri($"tel:{_vm.Servicio.Telefono1}")));
             })));
             Tel2.GestureRecognizers.Add(new TapGestureRecognizer((t =>
             {
-                Device.OpenUri((new Uri($"tel:{_vm.Servicio.Telefono1}")));
+                Device.OpenUri((new Uri($"tel:{_vm.Servicio.Telefono2}")));
             })));
             Tel3.GestureRecognizers.Add(new TapGestureRecognizer((view =>
             {
                 // lógica para hacer la llamada
-                Device.OpenUri((new Uri($"tel:{_vm.Servicio.Telefono1}")));
+                Device.OpenUri((new Uri($"tel:{_vm.Servicio.Telefono3}")));
             })));
 
         }

@@ -48,6 +48,10 @@ namespace DradeVo.App.Views
 
         async void ViewCell_Appearing(object sender, EventArgs e)
         {
+            if (!_vm.IsLoading && ((ViewCell)sender).BindingContext == _vm.Servicios.LastOrDefault())
+            {
+                await _vm.Buscar();
+            }
         }
     }
 }

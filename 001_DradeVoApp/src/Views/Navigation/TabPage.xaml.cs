@@ -176,6 +176,7 @@ namespace DradeVo.App.Views.Navigation
 
         public async Task OpenCarrito()
         {
+            await Navigation.PushAsync(new CarritoPage());
         }
 
         private async void GoToZonas()
