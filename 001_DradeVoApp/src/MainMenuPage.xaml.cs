@@ -18,6 +18,8 @@ namespace DradeVo.App
         {
             InitializeComponent();
             _navigation = navigation;
+            // The entries follow the permissions of the user now signed in.
+            SamplesDefinition.ReloadSamples();
             BindingContext = new SamplesViewModel(navigation);
         }
         /// <summary>

@@ -28,6 +28,7 @@ namespace DradeVo.Api
             var app = builder.Build();
             var store = Store.Load(seedPath ?? Path.Combine(AppContext.BaseDirectory, "seed.json"));
             var api = new Handlers(store);
+            ((IApplicationBuilder)app).Properties[nameof(Store)] = store;   // the tests read what was stored
             app.Use(async (http, next) =>
             {
                 Interlocked.Increment(ref inFlight);
@@ -76,12 +77,13 @@ namespace DradeVo.Api
                 }
                 var env = new JObject
                 {
-                    ["result"] = r.Result ?? JValue.CreateNull(),
                     ["error"] = r.Error,
                     ["errorDescription"] = r.Message,
                     ["totalPages"] = r.TotalPages,
                     ["totalCount"] = r.TotalCount
                 };
+                // A missing result leaves the app's RootObject<T>.Result at default(T), as a null cannot fill a bool or int.
+                if (r.Result != null && r.Result.Type != JTokenType.Null) env.AddFirst(new JProperty("result", r.Result));
                 http.Response.StatusCode = 200;
                 http.Response.ContentType = "application/json; charset=utf-8";
                 await http.Response.WriteAsync(env.ToString(Formatting.None));

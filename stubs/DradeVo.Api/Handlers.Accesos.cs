@@ -20,7 +20,6 @@ namespace DradeVo.Api
             var fin = D(p["FechaFin"]);
             o["Expirado"] = PaseExpirado(p);
             o["FechasString"] = fin == null || fin.Value.Date == ini?.Date ? Fecha(ini) : Fecha(ini) + " - " + Fecha(fin);
-            o["NombreCompleto"] = string.Join(" ", new[] { S(p["NombreInvitado"]), S(p["ApellidoPInvitado"]), S(p["ApellidoMInvitado"]) }.Where(x => !string.IsNullOrEmpty(x)));
             o["AreaDestino"] = Area(L(p["IdAreaDestino"]))?["Nombre"];
             return o;
         }
@@ -31,8 +30,11 @@ namespace DradeVo.Api
             long modalidad = L(z?["IdModalidadPases"]);
             long limite = L(z?["LimitePasesInvitados"]);
             var hoy = DateTime.Today;
-            int usados = db.All("PasesInvitado").Count(p => L(p["IdUser"]) == c.UserId && L(p["IdTipoPaseInvitadoo"]) == 148 &&
-                D(p["FechaCreacion"]) is DateTime f && f.Year == hoy.Year && (modalidad == 138 || f.Month == hoy.Month));
+            // With PaseInvitadosFechas every day of a pass counts as one pass (as the app tells the resident).
+            bool porDia = Bo(z?["PaseInvitadosFechas"]);
+            long usados = db.All("PasesInvitado").Where(p => L(p["IdUser"]) == c.UserId && L(p["IdTipoPaseInvitadoo"]) == 148 &&
+                D(p["FechaCreacion"]) is DateTime f && f.Year == hoy.Year && (modalidad == 138 || f.Month == hoy.Month))
+                .Sum(p => porDia ? (long)((D(p["FechaFin"]) ?? D(p["Fecha"]) ?? hoy).Date - (D(p["Fecha"]) ?? hoy).Date).TotalDays + 1 : 1);
             return new JObject { ["Restantes"] = Math.Max(0, limite - usados), ["idModalidad"] = modalidad };
         }
 
@@ -168,9 +170,8 @@ namespace DradeVo.Api
                         return R.Ok(1);
                     }
                     if (c.Obj == null) return R.Err("Faltan las fechas de renovación.");
-                    if (L(p["IdTipoPaseInvitadoo"]) == 148 && Bo(Zona(c.IdZona)?["HasLimitePasesInvitados"]) && L(PasesRestantes(c)["Restantes"]) <= 0)
-                        return R.Err("Ya no tienes pases disponibles en este periodo.");
-                    var err = FechasPase(p, D(c.B("Fecha")), D(c.B("FechaFin")), Bo(c.B("MismoDia")));
+                    // "Same day" renews the pass for today.
+                    var err = FechasPase(p, Bo(c.B("MismoDia")) ? DateTime.Today : D(c.B("Fecha")), D(c.B("FechaFin")), Bo(c.B("MismoDia")));
                     if (err != null) return R.Err(err);
                     p["Hash"] = NuevoHash();
                     p["FechaCreacion"] = Iso(DateTime.Now);
@@ -179,8 +180,7 @@ namespace DradeVo.Api
                 if (c.Obj == null) return R.Err("Datos del pase vacíos.");
                 if (string.IsNullOrWhiteSpace(S(c.B("NombreInvitado")))) return R.Err("Escribe el nombre del invitado.");
                 long tipo = LN(c.B("IdTipoPaseInvitadoo")) is long t && t != 0 ? t : 148;
-                if (tipo == 148 && Bo(Zona(c.IdZona)?["HasLimitePasesInvitados"]) && L(PasesRestantes(c)["Restantes"]) <= 0)
-                    return R.Err("Ya no tienes pases disponibles en este periodo.");
+                // With no passes left the app has warned the resident that this one has a cost.
                 var pase = new JObject();
                 Merge(pase, c.Obj, Bytes.Concat(new[] { "IdPaseInvitado", "IdUser", "Fecha", "FechaFin", "Expirado", "Favorito" }).ToArray());
                 var e = FechasPase(pase, D(c.B("Fecha")), D(c.B("FechaFin")), false);

@@ -114,7 +114,6 @@ namespace DradeVo.Api
                 var fin = D(c.B("FechaFin"));
                 if (ini == null || fin == null || fin <= ini) return R.Err("Las fechas de la reservación no son válidas.");
                 if (ini < DateTime.Now.AddMinutes(-1)) return R.Err("No se puede reservar en el pasado.");
-                if (string.IsNullOrWhiteSpace(S(c.B("Nombre")))) return R.Err("Escribe el nombre del evento.");
                 int lugares = (int)Math.Max(1, L(c.B("LugaresReserva")));
                 var otros = db.All("Eventos").Where(e => L(e["IdArea"]) == L(a["IdArea"]) && Traslapa(e, ini.Value, fin.Value)).ToList();
                 if (S(a["ModoReservacion"]) == "Lugares")
@@ -132,7 +131,7 @@ namespace DradeVo.Api
                     ["IdArea"] = a["IdArea"],
                     ["IdZona"] = LN(c.B("IdZona")) ?? L(a["IdZona"]),
                     ["IdTipoEvento"] = LN(c.B("IdTipoEvento")) ?? 21,
-                    ["Nombre"] = S(c.B("Nombre")),
+                    ["Nombre"] = string.IsNullOrWhiteSpace(S(c.B("Nombre"))) ? S(a["Nombre"]) : S(c.B("Nombre")),   // the app sends no name
                     ["Descripcion"] = S(c.B("Descripcion")),
                     ["FechaInicio"] = Iso(ini.Value),
                     ["FechaFin"] = Iso(fin.Value),

@@ -44,6 +44,10 @@ namespace DradeVo.Api
             o["Atendido"] = L(v["IdEstatus"]) >= 3;
             o["ShowPropuesta"] = v["FechaCitaPropuesta"]?.Type == JTokenType.String && L(v["IdEstatusCita"]) == 1;
             o["FechaCitaPropuestaString"] = FechaLarga(D(v["FechaCitaPropuesta"]), c.Lang);
+            // the app reads the appointment (proposed, then accepted) as FechaCita
+            o["FechaCita"] = v["FechaCitaPropuesta"]?.Type == JTokenType.String ? v["FechaCitaPropuesta"] : v["FechaCita"];
+            long cita = L(v["IdEstatusCita"]);
+            o["EstatusCita"] = cita == 1 ? "Propuesta" : cita == 2 ? "Aceptada" : cita == 3 ? "Rechazada" : null;
             o["ShowBotonContestar"] = L(v["IdEstatus"]) < 4;
             return o;
         }
@@ -91,8 +95,9 @@ namespace DradeVo.Api
                 {
                     var i = db.Find("Incidentes", "IdIncidente", c.Long("idIncidente") ?? 0);
                     if (i == null || L(i["IdUser"]) != c.UserId) return R.Err("El incidente no existe.");
+                    // RatingView's scale: two points a star (2..10).
                     int cal = c.Int("calificacion") ?? 0;
-                    if (cal < 1 || cal > 5) return R.Err("La calificación debe ser de 1 a 5.");
+                    if (cal < 1 || cal > 10) return R.Err("La calificación debe ser de 1 a 5 estrellas.");
                     if (L(i["IdEstatus"]) < 3) return R.Err("El incidente aún no ha sido atendido.");
                     i["Calificacion"] = cal;
                     return R.Ok(1);
@@ -132,7 +137,7 @@ namespace DradeVo.Api
                 if (c.Has("idLastMessage"))
                 {
                     long last = c.Long("idLastMessage") ?? 0;
-                    return R.List(msgs.Where(m => L(m["Id"]) > last).OrderBy(m => L(m["Id"])).Select(ChatOut), c);
+                    return R.List(msgs.Where(m => L(m["Id"]) >= last).OrderBy(m => L(m["Id"])).Select(ChatOut), c);
                 }
                 return R.List(msgs.OrderByDescending(m => L(m["Id"])).Select(ChatOut), c, 20);
             });
@@ -222,7 +227,7 @@ namespace DradeVo.Api
                 var v = db.Find("ViciosOcultos", "IdIncidente", L(c.B("idIncidente")));
                 if (v == null || L(v["IdUser"]) != c.UserId) return R.Err("La garantía no existe.");
                 long cal = L(c.B("calificacion"));
-                if (cal < 1 || cal > 5) return R.Err("La calificación debe ser de 1 a 5.");
+                if (cal < 1 || cal > 10) return R.Err("La calificación debe ser de 1 a 5 estrellas.");
                 v["IdEstatus"] = 4;
                 v["Calificacion"] = cal;
                 v["Observaciones"] = S(c.B("observaciones"));
@@ -254,6 +259,26 @@ namespace DradeVo.Api
                     return R.Ok(NotificacionOut(n, c));
                 }
                 return R.List(db.All("Notificaciones").Where(n => L(n["IdUser"]) == c.UserId).OrderByDescending(n => D(n["Fecha"])).Select(n => NotificacionOut(n, c)), c, 10);
+            });
+            // The device's push token of a person, per brand (marca): a token sent again updates its row.
+            On("POST", "NotificacionDeviceApi", c =>
+            {
+                var b = c.Body as JObject ?? new JObject();
+                long marca = c.Long("marca") ?? 0;
+                var d = db.All("NotificacionDevice").FirstOrDefault(x => S(x["Token"]) == S(b["Token"]) && L(x["Marca"]) == marca)
+                        ?? db.Add("NotificacionDevice", "IdNotificacionDevice", new JObject { ["Token"] = b["Token"], ["Marca"] = marca });
+                d["IdPersona"] = b["IdPersona"];
+                d["PersonaRegistro"] = b["PersonaRegistro"];
+                d["Fecha"] = Iso(DateTime.Now);
+                return R.Ok(L(d["IdNotificacionDevice"]));
+            });
+            // A pushed notification the user opened (its IdNotificacionHistorial) is read.
+            On("PUT", "NotificacionDeviceApi", c =>
+            {
+                var n = db.Find("Notificaciones", "IdNotificacion", c.Long("idNotificacionHistorial") ?? 0);
+                if (n == null || L(n["IdUser"]) != c.UserId) return R.Err("La notificación no existe.");
+                n["Leida"] = true;
+                return R.Ok(NotificacionOut(n, c));
             });
             On("DELETE", "NotificacionesApi", c =>
             {

@@ -163,6 +163,12 @@ namespace DradeVo.Api
         {
             // ---- UserApi ----
             On("GET", "UserApi", c => R.Ok(TitularInfo(c)));
+            // ---- LogOutApi: the bearer token stops working ----
+            On("POST", "LogOutApi", c =>
+            {
+                db.EndSession(c.Http.Request.Headers["Authorization"].ToString().Substring("Bearer ".Length).Trim());
+                return R.Ok(true);
+            });
             On("POST", "UserApi", c =>
             {
                 c.User["NotificacionesTitular"] = c.Bool("notificacionesTitular") ?? false;

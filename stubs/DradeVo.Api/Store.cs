@@ -74,6 +74,11 @@ namespace DradeVo.Api
             return token;
         }
 
+        public void EndSession(string token)
+        {
+            lock (this) _sessions.Remove(token);
+        }
+
         public (JObject user, int idZona)? Session(string token)
         {
             lock (this)

@@ -110,6 +110,8 @@ namespace DradeVo.Host
         public Application Start(Func<Application> create)
         {
             lock (_dialogs) _dialogs.Clear();
+            // A new process: the push library holds no handlers of an app started before.
+            Push.PushNotification.Current.Reset();
             Ui.Invoke(() => { _shown = new List<Page>(); create().SendStart(); });
             Pump();
             return App;
@@ -121,6 +123,8 @@ namespace DradeVo.Host
             bool idle = Ui.WaitIdle(timeout ?? Timeout, Quiet);
             // A WebView loads at once: raise Navigating/Navigated for a source not yet reported.
             if (Ui.Invoke(NavigateWebViews)) idle = Ui.WaitIdle(timeout ?? Timeout, Quiet);
+            // A notification that started the app is handed over once the tabs show (HostPush.cs).
+            if (Ui.Invoke(DeliverPendingOpen)) idle = Ui.WaitIdle(timeout ?? Timeout, Quiet);
             return idle;
         }
 
@@ -502,6 +506,7 @@ namespace DradeVo.Host
                 case MenuItem m: return m.Text;
                 case Entry en: return string.IsNullOrEmpty(en.Text) ? en.Placeholder : en.Text;
                 case Editor ed: return string.IsNullOrEmpty(ed.Text) ? ed.Placeholder : ed.Text;
+                case SearchBar sb: return string.IsNullOrEmpty(sb.Text) ? sb.Placeholder : sb.Text;
                 case Picker p: return p.Title;
                 case Page p: return p.Title;
                 default: return e.GetType().GetProperty("Text")?.GetValue(e) as string;
@@ -615,6 +620,18 @@ namespace DradeVo.Host
             });
         }
 
+        /// <summary>Sets a TimePicker's time (by x:Name).</summary>
+        public void SetTime(string name, TimeSpan time)
+        {
+            Run(() =>
+            {
+                var t = Find<TimePicker>(name);
+                Focus(t, true);
+                t.Time = time;
+                Focus(t, false);
+            });
+        }
+
         /// <summary>Taps the item at itemIndex (counted as Describe shows them) of a list (by x:Name, or
         /// "0", "1"... for the n-th list on the page, or null for the first): ItemTapped/ItemSelected on a
         /// ListView, the column's tap on a FlowListView, SelectedItem on a CollectionView.</summary>
@@ -648,6 +665,26 @@ namespace DradeVo.Host
                     if (iv is SelectableItemsView sv && sv.SelectionMode != SelectionMode.None) sv.SelectedItem = rows[itemIndex].Item;
                     if (iv is Xamarin.Forms.CarouselView carousel) carousel.Position = itemIndex;
                 }
+            });
+        }
+
+        /// <summary>Activates the context action (long press) with that text of the item at itemIndex of a ListView
+        /// (by x:Name, "0", "1"... or null for the first).</summary>
+        public void ContextAction(string list, int itemIndex, string text)
+        {
+            Run(() =>
+            {
+                var lists = Elements().OfType<ListView>().ToList();
+                if (lists.Count == 0) throw new InvalidOperationException("No list on the page.");
+                var lv = list == null ? lists[0]
+                    : int.TryParse(list, out var n) && n >= 0 && n < lists.Count ? lists[n]
+                    : lists.FirstOrDefault(e => NameOf(e) == list) ?? throw new ArgumentException($"No list \"{list}\".");
+                var rows = Rows(lv).Where(r => !r.Header).ToList();
+                if (itemIndex < 0 || itemIndex >= rows.Count) throw new ArgumentException($"The list has {rows.Count} items.");
+                var actions = rows[itemIndex].Cell?.ContextActions.ToList() ?? new List<MenuItem>();
+                var action = actions.FirstOrDefault(m => Norm(m.Text) == Norm(text))
+                    ?? throw new ArgumentException($"\"{text}\" is not one of: {string.Join(" | ", actions.Select(m => m.Text))}");
+                Activate(action);
             });
         }
 

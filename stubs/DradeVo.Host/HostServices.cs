@@ -1,6 +1,7 @@
 // Stands in for the Android head's own services: the DependencyService implementations of the app's
 // platform interfaces (IShare, DeviceSize) and the server addresses the head would configure.
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using DradeVo.App;
 using DradeVo.App.Helpers;
@@ -17,7 +18,23 @@ namespace DradeVo.Host
         {
             DependencyService.RegisterSingleton<IShare>(new HostShare(this));
             DependencyService.RegisterSingleton<DeviceSize>(new HostDeviceSize());
+            Plugin.Screenshot.CrossScreenshot.HostCapture = CaptureScreen;
         }
+
+        /// <summary>The screen as an image: the barcode shown on the current page (the part of the screen that is shared).</summary>
+        byte[] CaptureScreen() => Ui.Invoke(() =>
+        {
+            var page = Chain().LastOrDefault();
+            var source = (page == null ? Enumerable.Empty<Element>() : Walk(page)).OfType<ZXing.Net.Mobile.Forms.ZXingBarcodeImageView>()
+                .Select(v => v.Source).OfType<StreamImageSource>().FirstOrDefault();
+            if (source == null) return new byte[0];
+            using (var stream = source.Stream(System.Threading.CancellationToken.None).GetAwaiter().GetResult())
+            using (var copy = new System.IO.MemoryStream())
+            {
+                stream.CopyTo(copy);
+                return copy.ToArray();
+            }
+        });
 
         /// <summary>Points every server address of the app at the server at baseUrl (e.g. "http://127.0.0.1:5080").</summary>
         public static void PointAt(string baseUrl)
@@ -44,6 +61,8 @@ namespace DradeVo.Host
 
         public Task Show(string title, string message, byte[] image)
         {
+            // The app passes no image on Android: the head's share sheet captures the screen itself.
+            image = image ?? Plugin.Screenshot.CrossScreenshot.Current.CaptureAsync().GetAwaiter().GetResult();
             lock (_host.Shared) _host.Shared.Add(new Item { Title = title, Message = message, Image = image });
             _host.Log.WriteLine($"share: {title} / {message}" + (image == null ? "" : $" (+ image, {image.Length} bytes)"));
             return Task.CompletedTask;

@@ -84,7 +84,7 @@ namespace DradeVo.Host
 
         /// <summary>Waits until the UI queue is empty, nothing (UI work or thread-pool work, such as an HTTP
         /// call to the API stand-in) has run for <paramref name="quiet"/>, and no timer (an awaited Task.Delay)
-        /// is pending beyond the long-lived ones. A timer count that stays up for 2.5 s counts as long-lived.
+        /// is pending beyond the long-lived ones. A timer count that stays up for 2.5 s (even while a countdown ticks) counts as long-lived.
         /// False on timeout.</summary>
         public bool WaitIdle(TimeSpan timeout, TimeSpan quiet)
         {
@@ -93,6 +93,7 @@ namespace DradeVo.Host
             var calm = Stopwatch.StartNew();
             long last = Interlocked.Read(ref _lastRun);
             bool collected = false;
+            Stopwatch pending = null;   // since timers beyond the long-lived ones were first seen (a countdown ticking keeps them up)
             while (total.Elapsed < timeout)
             {
                 Thread.Sleep(15);
@@ -113,7 +114,8 @@ namespace DradeVo.Host
                     GC.WaitForPendingFinalizers();
                     timers = Timer.ActiveCount;
                 }
-                if (timers <= _timerBase || calm.Elapsed >= TimeSpan.FromSeconds(2.5))
+                if (timers > _timerBase && pending == null) pending = Stopwatch.StartNew();
+                if (timers <= _timerBase || pending.Elapsed >= TimeSpan.FromSeconds(2.5))
                 {
                     _timerBase = timers;
                     return true;

@@ -21,7 +21,9 @@ namespace DradeVo.Host
   type <name> <text>                into an entry/editor/search bar (x:Name or placeholder)
   choose <picker> <item|index>      in a picker (x:Name or title)
   date [<name>] <dd/MM/yyyy>        a date picker
+  time <name> <HH:mm>               a time picker
   item <n> [list]                   tap the n-th list item (of the list named, or numbered 0,1..)
+  action <n> <text>                 the n-th list item's context action (long press) with that text
   tab <text>                        switch tab
   menu                              open the side menu
   back                              the back button
@@ -29,8 +31,11 @@ namespace DradeVo.Host
   photo <path>                      the photo the camera/gallery returns
   position <lat> <lon>              the position the GPS answers
   scan <path>                       the image the QR scanner sees
-  push <title>|<message>|<k=v;...>  a push notification arrives
-  open-push <title>|<message>|<k=v;...>   the user opens one (IdNotificacionHistorial=... in the data)
+  push <title>|<message>|<k=v;...>  a push notification arrives while the app is open
+                                    (data keys: PageToOpen, Parameters (JSON), IdNotificacion, IdNotificacionHistorial)
+  open-push <title>|<message>|<k=v;...>   the user opens one while the app runs
+  start-push <title>|<message>|<k=v;...>  the user opens one that starts the app (a new start, same settings;
+                                    handed over once the tabs show)
   sleep | resume                    the app goes to the background / comes back
   help | quit";
 
@@ -100,12 +105,14 @@ namespace DradeVo.Host
                         host.SetDate(parts.Length > 1 ? parts[0] : null, date);
                         break;
                     }
+                case "time": host.SetTime(First(), TimeSpan.ParseExact(AfterFirst(), @"hh\:mm", CultureInfo.InvariantCulture)); break;
                 case "item":
                     {
                         var parts = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
                         host.TapListItem(parts.Length > 1 ? parts[1] : null, int.Parse(parts[0]));
                         break;
                     }
+                case "action": host.ContextAction(null, int.Parse(First()), AfterFirst()); break;
                 case "tab": host.SwitchTab(rest); break;
                 case "menu": host.OpenMenu(); break;
                 case "back": if (!host.Back()) Console.WriteLine("(back: the app would close)"); break;
@@ -122,14 +129,17 @@ namespace DradeVo.Host
                     }
                 case "push":
                     {
-                        var e = PushArgs(rest);
-                        host.Run(() => PushNotification.Current.RaiseReceived(e));
+                        host.PushReceived(PushArgs(rest));
                         break;
                     }
                 case "open-push":
                     {
-                        var e = PushArgs(rest);
-                        host.Run(() => PushNotification.Current.RaiseOpened(e));
+                        host.PushOpened(PushArgs(rest));
+                        break;
+                    }
+                case "start-push":
+                    {
+                        host.PushStartsApp(() => new DradeVo.App.App(), PushArgs(rest));
                         break;
                     }
                 case "sleep": host.Sleep(); break;

@@ -34,6 +34,14 @@ namespace Push
         /// <summary>The user opens a notification.</summary>
         public void RaiseOpened(PushNotificationEventArgs e) => OnOpened?.Invoke(this, e);
 
+        /// <summary>Forgets every handler, as a new process of the app starts with none (the host's restarts).</summary>
+        public void Reset()
+        {
+            OnReceived = null;
+            OnTokenRefresh = null;
+            OnOpened = null;
+        }
+
         /// <summary>The push service hands the device a new token.</summary>
         public void RaiseTokenRefresh(string token) => OnTokenRefresh?.Invoke(this, new PushTokenEventArgs(token));
     }

@@ -54,6 +54,9 @@ namespace DradeVo.App.Tests
 
         public string Page => Host.Describe();
 
+        /// <summary>The API stand-in's store, to see what a job kept on the server.</summary>
+        public Store Store => (Store)((IApplicationBuilder)_server).Properties[nameof(Store)];
+
         public void Dispose()
         {
             // Connections the app keeps alive would hold a graceful stop for its whole timeout.

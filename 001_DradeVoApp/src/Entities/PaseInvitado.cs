@@ -21,6 +21,7 @@ namespace DradeVo.App.Entities
         public bool PaseLimitado { get; set; }
         public bool NecesitaEstacionamiento { get; set; }
         public int? IdAreaDestino { get; set; }
+        public string Hash { get; set; }
 
         [JsonIgnore]
         public string FechasString => Fecha.Date == FechaFin.Date ? Fecha.ToString("dd/MM/yyyy") : Fecha.ToString("dd/MM/yyyy") + " - " + FechaFin.ToString("dd/MM/yyyy");

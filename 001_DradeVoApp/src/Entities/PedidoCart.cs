@@ -14,6 +14,10 @@ namespace DradeVo.App.Entities
         public string Orden { get; set; }
         public string InstruccionesEspeciales { get; set; }
         public decimal Total { get; set; }
+        public string SubTotalString { get; set; }
+        public string IvaString { get; set; }
+        public string TotalString { get; set; }
+        public string TotalPedidoString { get; set; }
         public List<DetallePedidoCart> Detalle { get; set; }
 
         [JsonIgnore]

@@ -83,6 +83,7 @@ namespace DradeVo.App.ViewModel
                 {
                     Persona = result.Result;
                     Persona.IdRegistro = result.Result.IdRegistro;
+                    IsEnabled = Persona.IsEditable;
                     if (result.Result != null)
                     {
                         WorkLunes = result.Result.TrabajoLunes ?? false;

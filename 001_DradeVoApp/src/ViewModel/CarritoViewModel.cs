@@ -45,6 +45,9 @@ namespace DradeVo.App.ViewModel
             }
         }
 
+        // The page's "no orders" label: an empty cart closes the page instead, so it stays hidden.
+        public bool TienePedidos { get; private set; }
+
         public CarritoViewModel()
         {
            PedidoCart = new ObservableCollection<PedidoCart>();

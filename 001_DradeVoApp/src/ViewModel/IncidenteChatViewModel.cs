@@ -195,7 +195,7 @@ namespace DradeVo.App.ViewModel
 
         public async Task GetNuevosMensajes(long idLastMessage)
         {
-            if (IsLoading || Mensajes.Any(x => x.IdIncidente == idLastMessage))
+            if (IsLoading || Mensajes.Any(x => x.Id == idLastMessage))
                 return;
 
             IsLoading = true;

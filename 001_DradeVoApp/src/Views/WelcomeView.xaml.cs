@@ -16,18 +16,22 @@ namespace DradeVo.App.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class WelcomeView : ContentPage
     {
-        private readonly LoginViewModel _vm;
+        private LoginViewModel _vm;
         private bool _closed;
 
         public WelcomeView()
         {
             InitializeComponent();
-            _vm = new LoginViewModel();
-            _vm.PropertyChanged += VmOnPropertyChanged;
-            BindingContext = _vm;
-            // The constructor may already have logged in with the saved credentials.
-            if (_vm.Close)
-                Device.BeginInvokeOnMainThread(Continuar);
+            // The view model logs in with the saved credentials as it is built, and its alerts go to
+            // App.MainPage: build it once this page is the main page.
+            Device.BeginInvokeOnMainThread(() =>
+            {
+                _vm = new LoginViewModel();
+                _vm.PropertyChanged += VmOnPropertyChanged;
+                BindingContext = _vm;
+                if (_vm.Close)
+                    Continuar();
+            });
         }
 
         private void VmOnPropertyChanged(object sender, PropertyChangedEventArgs e)

@@ -19,7 +19,9 @@ namespace DradeVo.App.Views.Templates
         /// </summary>
         void TapGestureRecognizer_OnTapped(object sender, EventArgs e)
         {
-            
+            var area = (sender as BindableObject)?.BindingContext as Entities.AreasHijo;
+            if (area != null)
+                MessagingCenter.Send(this, "AreaSeleccionada", area.IdArea);
         }
     }
 }
