@@ -215,7 +215,8 @@ namespace DradeVo.Api
                     return r == null ? R.Err("El registro no existe.") : R.Ok(RegistroOut(r));
                 }
                 long tipo = c.Long("idTipoRegistro") ?? 0;
-                return R.List(db.All("RegistrosUser").Where(r => L(r["IdUser"]) == c.UserId && L(r["IdTipoRegistro"]) == tipo)
+                // The staff list (40) also holds the providers the administration registered for the resident (146).
+                return R.List(db.All("RegistrosUser").Where(r => L(r["IdUser"]) == c.UserId && (L(r["IdTipoRegistro"]) == tipo || tipo == 40 && L(r["IdTipoRegistro"]) == 146))
                     .OrderBy(r => S(r["Nombre"])).Select(RegistroOut), c);
             });
             On("POST", "RegistrosUserApi", c =>

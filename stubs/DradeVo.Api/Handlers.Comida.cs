@@ -350,9 +350,11 @@ namespace DradeVo.Api
                 if (idSr == 0) return R.Err("El área no tiene servicio de restaurante.");
                 if (db.All("CuentasSoftRestaurant").Any(x => L(x["IdUserCliente"]) == c.UserId && L(x["IdArea"]) == idSr && Bo(x["Pendiente"])))
                     return R.Err("Ya tienes una solicitud de cuenta abierta en esta área.");
+                // the residential's restaurant staff (role 8) receives the request
+                var staff = db.All("Usuarios").FirstOrDefault(u => (S(u["Roles"]) ?? "").Split(',').Contains("8") && Ids(u["Residenciales"]).Contains(c.IdZona));
                 var cuenta = new JObject
                 {
-                    ["IdUserStaff"] = 0,
+                    ["IdUserStaff"] = staff?["IdUser"] ?? 0,
                     ["IdUserCliente"] = c.UserId,
                     ["IdCliente"] = L(c.User["IdClienteSoftRestaurant"]) != 0 ? c.User["IdClienteSoftRestaurant"] : c.User["IdUser"],
                     ["IdArea"] = idSr,

@@ -102,6 +102,7 @@ namespace DradeVo.Host
                 {
                     last = l;
                     calm.Restart();
+                    if (DradeVo.Api.ApiServer.InFlight > 0) pending = null;   // talking to the server is no countdown
                     continue;
                 }
                 if (calm.Elapsed < quiet) continue;
