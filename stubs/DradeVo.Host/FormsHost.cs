@@ -77,18 +77,18 @@ namespace DradeVo.Host
             Ticker.SetDefault(new HostTicker(Ui));
             DependencyService.Register<ISystemResourcesProvider, HostSystemResources>();
 
-            MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (page, a) => Open(new HostDialog
+            MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (page, a) => Open(page, new HostDialog
             {
                 Kind = "alert", Title = a.Title, Message = a.Message, Accept = a.Accept, Cancel = a.Cancel,
                 Resolve = text => a.SetResult(a.Accept != null && text == a.Accept)
             }));
-            MessagingCenter.Subscribe<Page, ActionSheetArguments>(this, Page.ActionSheetSignalName, (page, a) => Open(new HostDialog
+            MessagingCenter.Subscribe<Page, ActionSheetArguments>(this, Page.ActionSheetSignalName, (page, a) => Open(page, new HostDialog
             {
                 Kind = "actionsheet", Title = a.Title, Cancel = a.Cancel, Destruction = a.Destruction,
                 Buttons = (a.Buttons ?? Enumerable.Empty<string>()).ToList(),
                 Resolve = text => a.SetResult(text)
             }));
-            MessagingCenter.Subscribe<Page, PromptArguments>(this, Page.PromptSignalName, (page, a) => Open(new HostDialog
+            MessagingCenter.Subscribe<Page, PromptArguments>(this, Page.PromptSignalName, (page, a) => Open(page, new HostDialog
             {
                 Kind = "prompt", Title = a.Title, Message = a.Message, Accept = a.Accept, Cancel = a.Cancel, InitialValue = a.InitialValue,
                 Resolve = text => a.SetResult(text)
@@ -99,8 +99,13 @@ namespace DradeVo.Host
         /// <summary>Registers the app's own platform interfaces (HostServices.cs).</summary>
         partial void RegisterAppServices();
 
-        void Open(HostDialog dialog)
+        void Open(Page page, HostDialog dialog)
         {
+            // As on the device, a page that is no longer shown by the running app (a page of an app that was
+            // restarted, or one popped off) shows no dialog.
+            Element top = page;
+            while (top.Parent != null) top = top.Parent;
+            if (top != App && !(App?.MainPage?.Navigation.ModalStack.Contains(top) ?? false)) return;
             lock (_dialogs) _dialogs.Add(dialog);
         }
 

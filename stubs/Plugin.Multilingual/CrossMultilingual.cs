@@ -29,6 +29,9 @@ namespace Plugin.Multilingual
             var idioma = Environment.GetEnvironmentVariable("DRADEVO_LANG");
             DeviceCultureInfo = !string.IsNullOrEmpty(idioma) ? new CultureInfo(idioma)
                 : CultureInfo.CurrentUICulture.Name != "" ? CultureInfo.CurrentUICulture : new CultureInfo("es-MX");
+            // Dates and amounts are written the device's way, as on a phone.
+            CultureInfo.DefaultThreadCurrentCulture = DeviceCultureInfo;
+            CultureInfo.CurrentCulture = DeviceCultureInfo;
         }
 
         public CultureInfo DeviceCultureInfo { get; set; }

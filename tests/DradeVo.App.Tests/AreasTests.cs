@@ -35,7 +35,7 @@ namespace DradeVo.App.Tests
             s.Host.Back();
 
             s.Host.TapListItem("MainList", 0);
-            Assert.Contains("07:00 AM - 09:00 PM", s.Page);
+            Assert.Contains("07:00 a.\u00a0m. - 09:00 p.\u00a0m.", s.Page);
             s.Host.Tap("headers");
             Assert.IsType<ImagenPage>(s.Host.CurrentPage);
             s.Host.Back();
@@ -66,8 +66,8 @@ namespace DradeVo.App.Tests
             Assert.IsType<HorarioAreaPage>(s.Host.CurrentPage);
             s.Host.SetDate("DpFecha", DateTime.Today.AddDays(1));
 
-            Assert.Contains("| No disponible | 10:00 AM - 11:00 AM", s.Page);
-            Assert.Contains("| Disponible | 11:00 AM - 12:00 PM", s.Page);
+            Assert.Contains("| No disponible | 10:00 a.\u00a0m. - 11:00 a.\u00a0m.", s.Page);
+            Assert.Contains("| Disponible | 11:00 a.\u00a0m. - 12:00 p.\u00a0m.", s.Page);
         }
 
         // J24: reserve an hour slot of an area with a resource, observations and a photo; no slot or a skipped hour is refused.
@@ -99,7 +99,7 @@ namespace DradeVo.App.Tests
             s.Host.Tap("ESTABLECER HORARIO");
 
             Assert.Same(page, s.Host.CurrentPage);
-            Assert.Contains("11:00 AM -  02:00 PM", s.Page);
+            Assert.Contains("11:00 a.\u00a0m. -  02:00 p.\u00a0m.", s.Page);
             s.Host.Choose("RecursoPicker", "Raquetas y pelotas");
             s.Host.Run(() => Descendants(page).OfType<Entry>().Single(e => e.Placeholder == null).Text = "Traer pelotas nuevas");
             CrossMedia.HostPhotoPath = Foto();

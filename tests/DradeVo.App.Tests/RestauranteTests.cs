@@ -198,12 +198,12 @@ namespace DradeVo.App.Tests
             s.Host.Tap("al carrito");
             s.Host.Answer("Sí");
             Assert.IsType<CarritoPage>(s.Host.CurrentPage);
-            Assert.Contains("Tacos de arrachera | ¤215.00 | Harina, Guacamole extra", s.Page);
+            Assert.Contains("Tacos de arrachera | $215.00 | Harina, Guacamole extra", s.Page);
 
             s.Host.TapListItem("1", 0);
             s.Host.Tap("BtnPlus");
             s.Host.Tap("Actualizar carrito");
-            Assert.Contains("| 2 | Tacos de arrachera | ¤430.00", s.Page);
+            Assert.Contains("| 2 | Tacos de arrachera | $430.00", s.Page);
 
             s.Host.Tap("Confirmar pedido");
             s.Host.Answer("Sí");
