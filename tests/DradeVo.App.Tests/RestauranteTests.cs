@@ -100,9 +100,8 @@ namespace DradeVo.App.Tests
                 s.Host.Choose("Seleccione un área", "Bar");
                 s.Host.Choose("Seleccione una estación", "Caja bar");
                 s.Host.Choose("Seleccione un mesero", "Ana López");
-                s.Host.Type("0", "3");
-                var lector = Vm<SoftRestaurantLectorQrViewModel>(s);
-                s.Host.Run(() => lector.Mesa = "12");
+                s.Host.Type("EntryMesa", "12");
+                s.Host.Type("EntryPersonas", "3");
                 s.Host.Tap("Abrir cuenta");
                 Assert.Equal("La cuenta se envió correctamente.", s.Host.Dialog.Message);
                 s.Host.Answer("Ok");
