@@ -275,7 +275,6 @@ namespace DradeVo.Api
                 c.User["Nombres"] = nombres;
                 if (ap != null) c.User["ApellidoPaterno"] = ap;
                 if (c.B("ApellidoMaterno") != null) c.User["ApellidoMaterno"] = c.B("ApellidoMaterno").DeepClone();
-                if (c.B("Telefono") != null) c.User["Telefono"] = c.B("Telefono").DeepClone();
                 string foto = db.SaveFile(c.B("Foto") is JValue v && v.Type == JTokenType.String && !S(v).StartsWith("http") ? v : c.B("FotoBytes"), BaseUrl(c));
                 if (foto != null) c.User["Foto"] = foto;
                 return R.Ok(L(c.User["IdUser"]));
@@ -389,7 +388,6 @@ namespace DradeVo.Api
             ["ApellidoMaterno"] = u["ApellidoMaterno"],
             ["NombreCompleto"] = Nombre(u),
             ["Correo"] = u["Correo"],
-            ["Telefono"] = u["Telefono"],
             ["FotoUri"] = u["Foto"],
             ["NumeroAccion"] = u["NumeroAccion"]
         };

@@ -207,15 +207,15 @@ namespace DradeVo.App.Tests
             Assert.Contains("Residencial Bosque Real | Actual", s.Page);
         }
 
-        // J07: my zones (pushed: nothing in the app opens it) and a request for one more.
+        // J07: a user without zones lands on my zones after logging in and requests one.
         [Fact]
         public void RequestedZoneIsStoredAndListed()
         {
             using var s = new AppSession();
-            s.Login();
-            Push(s, new ZonasUsuarioPage());
-            Assert.Contains("Privada Olivo", s.Page);
-            Assert.DoesNotContain("Casa Club", s.Page);
+            s.Login("sin.zonas@demo.example", "Vecino123");
+            Assert.IsType<ZonasUsuarioPage>(s.Host.CurrentPage);
+            Assert.StartsWith("Actualmente no tienes zonas", s.Host.Dialog.Message);
+            s.Host.Answer("OK");
 
             s.Host.Tap("SOLICITAR ZONAS");
             s.Host.Tap("SOLICITAR");
@@ -227,7 +227,7 @@ namespace DradeVo.App.Tests
 
             Assert.IsType<ZonasUsuarioPage>(s.Host.CurrentPage);
             s.Host.Run(() => ((IListViewController)s.Host.CurrentPage.Descendants().OfType<ListView>().First()).SendRefreshing());
-            Assert.Contains("Casa Club | Solicitud pendiente", s.Page);
+            Assert.Contains("Privada Olivo | Solicitud pendiente", s.Page);
         }
 
         // J08: only the demo account offers it; afterwards that login fails.
@@ -245,7 +245,7 @@ namespace DradeVo.App.Tests
             Assert.Equal("El usuario o la contraseña son incorrectos.", s.Host.Dialog.Message);
         }
 
-        // J09: name, phone and photo are read back after a restart.
+        // J09: name and photo are read back after a restart.
         [Fact]
         public void PersonalDataIsReadBackAfterARestart()
         {
@@ -254,7 +254,6 @@ namespace DradeVo.App.Tests
             s.Login();
             OpenProfileItem(s, 2);
             s.Host.Type("EntryNombres", "Laura Elena");
-            s.Host.Type("EntryTelefono", "3399887766");
             s.Host.Tap("avatar");
             s.Host.Answer("Galería");
             s.Host.Tap("GUARDAR CAMBIOS");
@@ -266,7 +265,6 @@ namespace DradeVo.App.Tests
                 s.Host.Answer("Residencial Los Olivos");
             OpenProfileItem(s, 2);
             Assert.Equal("Laura Elena", Named<Entry>(s, "EntryNombres").Text);
-            Assert.Equal("3399887766", Named<Entry>(s, "EntryTelefono").Text);
             Assert.StartsWith(s.Api, ((PerfilPage)s.Host.CurrentPage).BindingContext.GetType().GetProperty("User")
                 .GetValue(((PerfilPage)s.Host.CurrentPage).BindingContext) is Entities.ProfileUser u ? u.FotoUri : "");
         }

@@ -40,6 +40,7 @@ namespace DradeVo.App.Tests
             Assert.IsType<ImagenPage>(s.Host.CurrentPage);
             s.Host.Back();
             s.Host.Tap("Documentos del área");
+            Assert.Contains("https://files.example/demo/reglamento_alberca.pdf", s.Page);
             s.Host.TapListItem("Documentos", 0);
             Assert.IsType<PdfPage>(s.Host.CurrentPage);
             Assert.Contains("reglamento_alberca.pdf", s.Page);
@@ -101,6 +102,7 @@ namespace DradeVo.App.Tests
             Assert.Same(page, s.Host.CurrentPage);
             Assert.Contains("11:00 a.\u00a0m. -  02:00 p.\u00a0m.", s.Page);
             s.Host.Choose("RecursoPicker", "Raquetas y pelotas");
+            Assert.Contains("11:00 a.\u00a0m. - 12:00 p.\u00a0m.", s.Page);   // the resource is lent for one hour
             s.Host.Run(() => Descendants(page).OfType<Entry>().Single(e => e.Placeholder == null).Text = "Traer pelotas nuevas");
             CrossMedia.HostPhotoPath = Foto();
             s.Host.Run(() => typeof(NuevoEventoPage).GetMethod("PickImage", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(page, new object[] { null, EventArgs.Empty }));

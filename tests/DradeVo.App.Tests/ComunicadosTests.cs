@@ -60,15 +60,21 @@ namespace DradeVo.App.Tests
             }
         }
 
-        // J34: the emergency tile dials the residential's number.
+        // J34: the emergency tile dials the residential's number; a residential without one keeps no other's.
         [Fact]
         public void EmergencyTileDialsTheResidentialNumber()
         {
             using var s = new AppSession();
+            lock (s.Store) s.Store.Find("Zonas", "IdZona", 2)["TelefonoEmergencia"] = null;
             s.Login();
             s.Host.Tap("GridEmergencia");
 
             Assert.Contains(new Uri("tel:5550001111"), s.Host.OpenedUris);
+            s.Host.SwitchTab("Perfil");
+            s.Host.TapListItem(null, 1);
+            s.Host.Answer("Sí");
+            s.Host.Tap("GridEmergencia");
+            Assert.Equal("tel:", s.Host.OpenedUris.Last().ToString());
         }
 
         // J35: the newsletter tile opens the residential's newsletter in WebViewPage.

@@ -26,6 +26,27 @@ namespace DradeVo.App.Tests
             return path;
         }
 
+        /// <summary>Picks the photo (the test PNG) and then a second, other one from the gallery; answers the first one's bytes.</summary>
+        static byte[] DosFotos(AppSession s)
+        {
+            CrossMedia.HostPhotoPath = Foto();
+            s.Host.Tap("ImagenIncidente");
+            s.Host.Answer("Galería");
+            string otra = Path.Combine(Path.GetTempPath(), "dradevo-test-foto2.png");
+            File.WriteAllBytes(otra, new byte[] { 1, 2, 3 });
+            CrossMedia.HostPhotoPath = otra;
+            s.Host.Tap("AGREGAR OTRA FOTO");
+            s.Host.Answer("Galería");
+            return File.ReadAllBytes(Foto());
+        }
+
+        /// <summary>The stored incident's photos are the two picked, the first one first.</summary>
+        static void TieneDosFotos(AppSession s, JObject incidente, byte[] primera)
+        {
+            Assert.Equal(2, ((JArray)incidente["Fotos"]).Count);
+            lock (s.Store) Assert.Equal(primera, s.Store.File_(((string)incidente["Foto"]).Split('/').Last()));
+        }
+
         /// <summary>Pumps until the condition holds (work the app queued with delays).</summary>
         internal static void Until(AppSession s, Func<bool> ok)
         {
@@ -54,8 +75,7 @@ namespace DradeVo.App.Tests
             s.Host.Choose("ZonasPicker", "Casa Club");
             s.Host.Choose("AreasPicker", "Alberca");
             s.Host.Type("EntryDescripcion", "Se rompió la escalera de la alberca");
-            s.Host.Tap("ImagenIncidente");
-            s.Host.Answer("Galería");
+            var primera = DosFotos(s);
             s.Host.Tap("GUARDAR INCIDENTE");
             Assert.Contains("se reportó exitosamente", s.Host.Dialog.Message);
             s.Host.Answer(null);
@@ -66,6 +86,7 @@ namespace DradeVo.App.Tests
             Assert.Equal("Se rompió la escalera de la alberca", (string)nuevo["Descripcion"]);
             Assert.Equal(1L, (long)nuevo["IdArea"]);
             Assert.StartsWith(s.Api.TrimEnd('/') + "/files/", (string)nuevo["Foto"]);
+            TieneDosFotos(s, nuevo, primera);
 
             // the attended incident (folio 1, last in the list) is rated 4 stars from its detail
             s.Host.TapListItem("LvIncidentes", 2);
@@ -164,6 +185,7 @@ namespace DradeVo.App.Tests
             Assert.IsType<NuevoIncidenteSeguridadPage>(s.Host.CurrentPage);
             s.Host.Choose("ZonasPicker", "Casa Club");
             s.Host.Type("EntryDescripcion", "Puerta del acceso abierta");
+            var primera = DosFotos(s);
             s.Host.Tap("GUARDAR INCIDENTE");
             s.Host.Answer(null);
 
@@ -172,6 +194,7 @@ namespace DradeVo.App.Tests
             Assert.Equal(20.675, (double)nuevo["Latitud"], 3);
             Assert.Equal(-103.346, (double)nuevo["Longitud"], 3);
             Assert.True((bool)nuevo["Seguridad"]);
+            TieneDosFotos(s, nuevo, primera);
         }
 
         // J19: a suggestion with its text and photo is stored on the server.

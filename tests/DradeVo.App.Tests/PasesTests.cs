@@ -207,6 +207,18 @@ namespace DradeVo.App.Tests
             Assert.IsType<PaseSalidaPage>(s.Host.CurrentPage);
         }
 
+        // J16 rule: permission 31 alone shows the code for me.
+        [Fact]
+        public void ExitCodeForMeShowsWithItsPermissionAlone()
+        {
+            using var s = new AppSession();
+            lock (s.Store) s.Store.Find("Usuarios", "IdUser", 1)["Permisos"] = "1|6|31";
+            s.Login();
+            s.Host.Tap("GridPaseSalida");
+            s.Host.TapListItem(null, 0);
+            lock (s.Store) Assert.Equal("ParaMi", (string)s.Store.All("Codigos").Last()["Tipo"]);
+        }
+
         // J16: CodigoAccesoPage, which nothing opens, shows a code the server issued when pushed.
         [Fact]
         public void AccessCodePageShowsAServerCodeWhenPushed()

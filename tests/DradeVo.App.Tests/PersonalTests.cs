@@ -210,6 +210,7 @@ namespace DradeVo.App.Tests
             s.Host.Tap("BtnAddPortador");
             s.Host.Answer("Personal doméstico");
             s.Host.Answer("1 - Rosa Martínez - Empleada doméstica");
+            Assert.Contains("Rosa Martínez", s.Page);
             Foto(s, "BtnImg1");
             Foto(s, "BtnImg2", "Cámara");
             Foto(s, "BtnImg3");

@@ -210,6 +210,11 @@ namespace DradeVo.App.Tests
             Push(s, new MisPedidosPage());
             Assert.Contains("Recibido", s.Page);
             Assert.Contains("$430.00", s.Page);
+
+            Push(s, new PrincipalComidaPage());   // each appearing lists its three entries once
+            Push(s, new MisPedidosPage());
+            s.Host.Back();
+            Assert.Contains(": 3 items", s.Page);
         }
 
         // J50: a required side dish must be chosen before the dish goes into the cart.
@@ -233,6 +238,7 @@ namespace DradeVo.App.Tests
             Assert.Contains("Pluma acceso principal | False", s.Page);
 
             s.Host.TapListItem(null, 0);
+            Assert.Contains("Pluma acceso principal | True", s.Page);
             s.Host.Back();
             Push(s, new HardwarePage());
 

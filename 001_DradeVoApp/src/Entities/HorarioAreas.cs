@@ -11,8 +11,21 @@ namespace DradeVo.App.Entities
     {
         public DateTime Fecha { get; set; }
         public TimeSpan HoraInicio { get; set; }
-        public TimeSpan HoraFin { get; set; }
-        public string Texto { get; set; }
+
+        TimeSpan _horaFin;
+        public TimeSpan HoraFin
+        {
+            get { return _horaFin; }
+            set { _horaFin = value; OnPropertyChanged(nameof(HoraFin)); }
+        }
+
+        string _texto;
+        public string Texto
+        {
+            get { return _texto; }
+            set { _texto = value; OnPropertyChanged(nameof(Texto)); }
+        }
+
         public string LugaresDisponibles { get; set; }
 
         bool _disponible;

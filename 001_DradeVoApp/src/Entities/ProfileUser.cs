@@ -10,7 +10,6 @@ namespace DradeVo.App.Entities
         public string ApellidoPaterno { get; set; }
         public string ApellidoMaterno { get; set; }
         public string Correo { get; set; }
-        public string Telefono { get; set; }
         public string FotoUri { get; set; }
         public byte[] Foto { get; set; }
 

@@ -5,7 +5,7 @@ using Newtonsoft.Json;
 
 namespace DradeVo.App.Entities
 {
-    public class RegistrosUser
+    public class RegistrosUser : ObservableEntity
     {
         public long IdRegistro { get; set; }
         public int IdTipoRegistro { get; set; }
@@ -25,8 +25,19 @@ namespace DradeVo.App.Entities
         public bool PermitirEntrada { get; set; }
         public bool PermitirSalida { get; set; }
         public bool NotificacionPersonal { get; set; }
-        public long? IdRegistroPortador { get; set; }
-        public string NombrePortador { get; set; }
+        long? _idRegistroPortador;
+        public long? IdRegistroPortador
+        {
+            get { return _idRegistroPortador; }
+            set { _idRegistroPortador = value; OnPropertyChanged(nameof(IdRegistroPortador)); OnPropertyChanged(nameof(HasPortador)); }
+        }
+
+        string _nombrePortador;
+        public string NombrePortador
+        {
+            get { return _nombrePortador; }
+            set { _nombrePortador = value; OnPropertyChanged(nameof(NombrePortador)); OnPropertyChanged(nameof(HasPortador)); }
+        }
         public string Foto1 { get; set; }
         public string Foto2 { get; set; }
         public string Foto3 { get; set; }

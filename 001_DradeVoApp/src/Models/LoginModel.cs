@@ -146,8 +146,7 @@ namespace DradeVo.App.Models
             Settings.PaseInvitadosFechas = Bool(perfil, "PaseInvitadosFechas", false);
             Settings.VelocidadMaxima = Int(perfil, "VelocidadMaxima", 0);
             Settings.TieneZonas = Bool(perfil, "TieneZonas", true);
-            if (Get(perfil, "TelefonoEmergencia") != null)
-                Settings.TelefonoEmergencia = Str(perfil, "TelefonoEmergencia");
+            Settings.TelefonoEmergencia = Str(perfil, "TelefonoEmergencia");
             if (Get(perfil, "Culture") != null)
                 Settings.Culture = Str(perfil, "Culture");
 

@@ -493,7 +493,6 @@ namespace DradeVo.App.ViewModel
                     count++;
                 }
             }
-            Incidente.FotoBytes = image;
             Stream stream = new MemoryStream(image);
             ImageSource photo = ImageSource.FromStream(() => stream);
             switch (foto)

@@ -488,7 +488,6 @@ namespace DradeVo.App.ViewModel
                     count++;
                 }
             }
-            Incidente.FotoBytes = arreglo;
             MemoryStream memStream = new MemoryStream(arreglo);
             var image = ImageSource.FromStream(() => memStream);
             switch (foto)

@@ -116,6 +116,7 @@ namespace DradeVo.App.ViewModel
             if (!IsLoading)
             {
                 IsLoading = true;
+                Pantallas.Clear();
               
                 Pantallas.Add(new PantallasPrincipales()
                 {

@@ -129,6 +129,7 @@ namespace DradeVo.App.Views.Navigation
                 GoToSolicitudes();   
             }
             
+            CheckZonas();
         }
 
         private void TabPefilOnCerrarSesion(object sender, EventArgs eventArgs)
