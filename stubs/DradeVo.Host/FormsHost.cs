@@ -4,6 +4,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -117,6 +118,8 @@ namespace DradeVo.Host
             lock (_dialogs) _dialogs.Clear();
             // A new process: the push library holds no handlers of an app started before.
             Push.PushNotification.Current.Reset();
+            // The UI thread has the device's culture, as on the phone: bindings write dates and amounts with it.
+            Ui.Invoke(() => CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = Plugin.Multilingual.CrossMultilingual.Current.DeviceCultureInfo);
             Ui.Invoke(() => { _shown = new List<Page>(); create().SendStart(); });
             Pump();
             return App;
