@@ -10,6 +10,7 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Text;
+using System.Text.RegularExpressions;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 
@@ -521,15 +522,27 @@ namespace DradeVo.Host
             }
         }
 
-        /// <summary>The first element (that matches the filter) named x, or else whose text is x, or else whose text holds x.</summary>
+        /// <summary>The first element (that matches the filter) named x, or else of that type (switch, entry ...), or else whose
+        /// placeholder or text is x, or else whose text holds x. "x#n" (or "x n"): the n-th of those, counted from 0 in page
+        /// order; "#n": the n-th of all.</summary>
         T Find<T>(string x, Func<T, bool> ok = null, IEnumerable<Element> among = null) where T : Element
         {
             var all = (among ?? Elements()).OfType<T>().Where(e => ok == null || ok(e)).ToList();
+            int n = 0;
+            var m = Regex.Match(x, @"^(.*?)(?:\s+|#)(\d+)$");
+            if (m.Success && !all.Any(e => NameOf(e) == x || Norm(TextOf(e)).Contains(Norm(x)))) { x = m.Groups[1].Value; n = int.Parse(m.Groups[2].Value); }
             string want = Norm(x);
-            return all.FirstOrDefault(e => NameOf(e) == x)
-                ?? all.FirstOrDefault(e => Norm(TextOf(e)) == want)
-                ?? all.FirstOrDefault(e => want.Length > 0 && Norm(TextOf(e)).Contains(want))
-                ?? throw new ArgumentException($"No {typeof(T).Name} \"{x}\" on {Chain().LastOrDefault()?.GetType().Name}.");
+            var found = x.Length == 0 ? all : new Func<T, bool>[] { e => NameOf(e) == x, e => IsA(e, want), e => Norm((e as InputView)?.Placeholder) == want || Norm(TextOf(e)) == want,
+                e => want.Length > 0 && Norm(TextOf(e)).Contains(want) }.Select(f => all.Where(f).ToList()).FirstOrDefault(l => l.Count > 0);
+            return found?.ElementAtOrDefault(n)
+                ?? throw new ArgumentException($"No {typeof(T).Name} \"{x}\"{(m.Success ? " #" + n : "")} on {Chain().LastOrDefault()?.GetType().Name}.");
+        }
+
+        static bool IsA(Element e, string type)
+        {
+            for (var t = e.GetType(); t != typeof(Element); t = t.BaseType)
+                if (t.Name.ToLowerInvariant() == type) return true;
+            return false;
         }
 
         static bool Actionable(Element e) =>
@@ -548,7 +561,7 @@ namespace DradeVo.Host
                 if (target == null)
                 {
                     // by name or text, then climb to the element that reacts
-                    var found = Find<Element>(textOrName, e => Actionable(e) || Up(e).Any(Actionable), elements);
+                    var found = Find<Element>(textOrName, e => Actionable(e) || !textOrName.StartsWith("#") && Up(e).Any(Actionable), elements);
                     target = Actionable(found) ? found : Up(found).First(Actionable);
                 }
                 Activate(target);
@@ -693,6 +706,32 @@ namespace DradeVo.Host
                 var action = actions.FirstOrDefault(m => Norm(m.Text) == Norm(text))
                     ?? throw new ArgumentException($"\"{text}\" is not one of: {string.Join(" | ", actions.Select(m => m.Text))}");
                 Activate(action);
+            });
+        }
+
+        readonly ConditionalWeakTable<ListView, object> _topShown = new ConditionalWeakTable<ListView, object>();
+
+        /// <summary>Scrolls a ListView (by x:Name, "0", "1"... or null for the first) to its last row (up: its first): for the row
+        /// that comes on screen the platform raises the list's ItemAppearing and the cell's Appearing (the first time, for the
+        /// first row before, as it showed when the list came on screen).</summary>
+        public void Scroll(string list, bool up)
+        {
+            Run(() =>
+            {
+                var lists = Elements().OfType<ListView>().ToList();
+                if (lists.Count == 0) throw new InvalidOperationException("No list on the page.");
+                var lv = list == null ? lists[0]
+                    : int.TryParse(list, out var n) && n >= 0 && n < lists.Count ? lists[n]
+                    : lists.FirstOrDefault(e => NameOf(e) == list) ?? throw new ArgumentException($"No list \"{list}\".");
+                var cells = Rows(lv).Where(r => !r.Header).Select(r => r.Cell).Distinct().ToList();
+                if (cells.Count == 0) return;
+                var come = new List<Cell> { up ? cells[0] : cells[cells.Count - 1] };
+                if (!_topShown.TryGetValue(lv, out _)) { _topShown.Add(lv, this); come.Insert(0, cells[0]); }
+                foreach (var cell in come)
+                {
+                    ((IListViewController)lv).SendCellAppearing(cell);
+                    cell.SendAppearing();
+                }
             });
         }
 

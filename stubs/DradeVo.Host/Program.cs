@@ -24,6 +24,10 @@ namespace DradeVo.Host
   time <name> <HH:mm>               a time picker
   item <n> [list]                   tap the n-th list item (of the list named, or numbered 0,1..)
   action <n> <text>                 the n-th list item's context action (long press) with that text
+  scroll [list] [up]                scroll a list to its last row (up: its first): the row appears, paging loads on
+  <x>#<n>, #<n>                     in tap/type/choose/date/time: the n-th (from 0, in page order) control named x, of
+                                    type x (switch, entry, editor ...) or showing x (tap also takes <x> <n>), or of all
+                                    the command acts on; e.g. tap SwOcupado 3, tap switch#1, type Nombre#1 Ana, type #0 nota
   tab <text>                        switch tab
   menu                              open the side menu
   back                              the back button
@@ -113,6 +117,13 @@ namespace DradeVo.Host
                         break;
                     }
                 case "action": host.ContextAction(null, int.Parse(First()), AfterFirst()); break;
+                case "scroll":
+                    {
+                        var parts = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries).ToList();
+                        bool up = parts.Remove("up");
+                        host.Scroll(parts.FirstOrDefault(), up);
+                        break;
+                    }
                 case "tab": host.SwitchTab(rest); break;
                 case "menu": host.OpenMenu(); break;
                 case "back": if (!host.Back()) Console.WriteLine("(back: the app would close)"); break;
