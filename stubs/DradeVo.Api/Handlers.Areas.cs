@@ -17,7 +17,7 @@ namespace DradeVo.Api
             o["NombreArea"] = a?["Nombre"];
             o["HasRecurso"] = r != null;
             o["NombreRecurso"] = r?["Nombre"];
-            o["TextoRecurso"] = r == null ? null : S(a?["TextoRecursos"]) + ": " + S(r["Nombre"]);
+            o["TextoRecurso"] = r == null ? null : a?["TextoRecursos"];   // the caption: EventoPage shows NombreRecurso under it
             if (S(o["Foto"]) == null) o["Foto"] = a?["Imagen"];
             o["FechaInicioString"] = FechaLarga(D(e["FechaInicio"]), c.Lang);
             o["FechaFinString"] = FechaLarga(D(e["FechaFin"]), c.Lang);
