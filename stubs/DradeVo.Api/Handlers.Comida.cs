@@ -84,7 +84,8 @@ namespace DradeVo.Api
             On("GET", "RestaurantesApi", c =>
             {
                 long? cat = c.Long("idCategoria");
-                return R.List(db.All("Restaurantes").Where(r => cat == null || L(r["IdCategoria"]) == cat), c);
+                // 0 (PrincipalComidaPage's "Restaurantes"): every restaurant.
+                return R.List(db.All("Restaurantes").Where(r => (cat ?? 0) == 0 || L(r["IdCategoria"]) == cat), c);
             });
             On("GET", "AlimentosApi", c =>
             {
