@@ -303,8 +303,9 @@ namespace DradeVo.Api
             On("GET", "SolicitudesPendientesApi", c =>
             {
                 var pend = db.All("Usuarios").Where(u => L(u["IdTitular"]) == c.UserId && !Bo(u["Aceptado"])).ToList();
-                var first = pend.FirstOrDefault();
-                var o = first == null ? new JObject { ["IdUser"] = 0 } : Asociada(first);
+                // Nothing pending: the error SolicitudesPendientesViewModel shows before it closes the page.
+                if (pend.Count == 0) return R.Err(c.Lang == "en" ? "There are no pending requests." : "No hay solicitudes pendientes.");
+                var o = Asociada(pend[0]);
                 o["Solicitudes"] = new JArray(pend.Select(Asociada));
                 o["Total"] = pend.Count;
                 return R.Ok(o);
