@@ -30,12 +30,19 @@ namespace DradeVo.Api
             long modalidad = L(z?["IdModalidadPases"]);
             long limite = L(z?["LimitePasesInvitados"]);
             var hoy = DateTime.Today;
-            // With PaseInvitadosFechas every day of a pass counts as one pass (as the app tells the resident).
-            bool porDia = Bo(z?["PaseInvitadosFechas"]);
-            long usados = db.All("PasesInvitado").Where(p => L(p["IdUser"]) == c.UserId && L(p["IdTipoPaseInvitadoo"]) == 148 &&
-                D(p["FechaCreacion"]) is DateTime f && f.Year == hoy.Year && (modalidad == 138 || f.Month == hoy.Month))
-                .Sum(p => porDia ? (long)((D(p["FechaFin"]) ?? D(p["Fecha"]) ?? hoy).Date - (D(p["Fecha"]) ?? hoy).Date).TotalDays + 1 : 1);
+            long usados = db.All("PasesInvitado").Where(p => L(p["IdUser"]) == c.UserId && L(p["IdTipoPaseInvitadoo"]) == 148)
+                .SelectMany(p => Usos(p, c)).Where(u => D(u["Fecha"]) is DateTime f && f.Year == hoy.Year && (modalidad == 138 || f.Month == hoy.Month))
+                .Sum(u => L(u["Pases"]));
             return new JObject { ["Restantes"] = Math.Max(0, limite - usados), ["idModalidad"] = modalidad };
+        }
+
+        /// <summary>The passes a pass has used (date, count): when made, one per day of it with PaseInvitadosFechas, else one
+        /// (as the app tells the resident); then one per renewal (as PaseInvitadoViewModel tells), kept in "Usos".</summary>
+        IEnumerable<JObject> Usos(JObject p, Ctx c)
+        {
+            if (p["Usos"] is JArray usos) return usos.OfType<JObject>();
+            long dias = Bo(Zona(c.IdZona)?["PaseInvitadosFechas"]) ? (long)((D(p["FechaFin"]) ?? D(p["Fecha"]) ?? DateTime.Today).Date - (D(p["Fecha"]) ?? DateTime.Today).Date).TotalDays + 1 : 1;
+            return new[] { new JObject { ["Fecha"] = p["FechaCreacion"], ["Pases"] = dias } };
         }
 
         /// <summary>Checks and applies the dates of a pass (new or renewed). Returns an error text or null.</summary>
@@ -170,9 +177,12 @@ namespace DradeVo.Api
                         return R.Ok(1);
                     }
                     if (c.Obj == null) return R.Err("Faltan las fechas de renovación.");
+                    var usos = new JArray(Usos(p, c));
                     // "Same day" renews the pass for today.
                     var err = FechasPase(p, Bo(c.B("MismoDia")) ? DateTime.Today : D(c.B("Fecha")), D(c.B("FechaFin")), Bo(c.B("MismoDia")));
                     if (err != null) return R.Err(err);
+                    usos.Add(new JObject { ["Fecha"] = Iso(DateTime.Now), ["Pases"] = 1 });
+                    p["Usos"] = usos;
                     p["Hash"] = NuevoHash();
                     p["FechaCreacion"] = Iso(DateTime.Now);
                     return R.Ok(1);
