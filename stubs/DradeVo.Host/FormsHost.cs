@@ -689,17 +689,23 @@ namespace DradeVo.Host
             });
         }
 
+        /// <summary>The ListView by x:Name, "0", "1"... or null for the first.</summary>
+        ListView ListViewNamed(string list)
+        {
+            var lists = Elements().OfType<ListView>().ToList();
+            if (lists.Count == 0) throw new InvalidOperationException("No list on the page.");
+            return list == null ? lists[0]
+                : int.TryParse(list, out var n) && n >= 0 && n < lists.Count ? lists[n]
+                : lists.FirstOrDefault(e => NameOf(e) == list) ?? throw new ArgumentException($"No list \"{list}\".");
+        }
+
         /// <summary>Activates the context action (long press) with that text of the item at itemIndex of a ListView
         /// (by x:Name, "0", "1"... or null for the first).</summary>
         public void ContextAction(string list, int itemIndex, string text)
         {
             Run(() =>
             {
-                var lists = Elements().OfType<ListView>().ToList();
-                if (lists.Count == 0) throw new InvalidOperationException("No list on the page.");
-                var lv = list == null ? lists[0]
-                    : int.TryParse(list, out var n) && n >= 0 && n < lists.Count ? lists[n]
-                    : lists.FirstOrDefault(e => NameOf(e) == list) ?? throw new ArgumentException($"No list \"{list}\".");
+                var lv = ListViewNamed(list);
                 var rows = Rows(lv).Where(r => !r.Header).ToList();
                 if (itemIndex < 0 || itemIndex >= rows.Count) throw new ArgumentException($"The list has {rows.Count} items.");
                 var actions = rows[itemIndex].Cell?.ContextActions.ToList() ?? new List<MenuItem>();
@@ -718,11 +724,7 @@ namespace DradeVo.Host
         {
             Run(() =>
             {
-                var lists = Elements().OfType<ListView>().ToList();
-                if (lists.Count == 0) throw new InvalidOperationException("No list on the page.");
-                var lv = list == null ? lists[0]
-                    : int.TryParse(list, out var n) && n >= 0 && n < lists.Count ? lists[n]
-                    : lists.FirstOrDefault(e => NameOf(e) == list) ?? throw new ArgumentException($"No list \"{list}\".");
+                var lv = ListViewNamed(list);
                 var cells = Rows(lv).Where(r => !r.Header).Select(r => r.Cell).Distinct().ToList();
                 if (cells.Count == 0) return;
                 var come = new List<Cell> { up ? cells[0] : cells[cells.Count - 1] };
