@@ -31,17 +31,17 @@ namespace DradeVo.Api
             long limite = L(z?["LimitePasesInvitados"]);
             var hoy = DateTime.Today;
             long usados = db.All("PasesInvitado").Where(p => L(p["IdUser"]) == c.UserId && L(p["IdTipoPaseInvitadoo"]) == 148)
-                .SelectMany(p => Usos(p, c)).Where(u => D(u["Fecha"]) is DateTime f && f.Year == hoy.Year && (modalidad == 138 || f.Month == hoy.Month))
+                .SelectMany(p => Usos(p, Bo(z?["PaseInvitadosFechas"]))).Where(u => D(u["Fecha"]) is DateTime f && f.Year == hoy.Year && (modalidad == 138 || f.Month == hoy.Month))
                 .Sum(u => L(u["Pases"]));
             return new JObject { ["Restantes"] = Math.Max(0, limite - usados), ["idModalidad"] = modalidad };
         }
 
         /// <summary>The passes a pass has used (date, count): when made, one per day of it with PaseInvitadosFechas, else one
         /// (as the app tells the resident); then one per renewal (as PaseInvitadoViewModel tells), kept in "Usos".</summary>
-        IEnumerable<JObject> Usos(JObject p, Ctx c)
+        IEnumerable<JObject> Usos(JObject p, bool porDia)
         {
             if (p["Usos"] is JArray usos) return usos.OfType<JObject>();
-            long dias = Bo(Zona(c.IdZona)?["PaseInvitadosFechas"]) ? (long)((D(p["FechaFin"]) ?? D(p["Fecha"]) ?? DateTime.Today).Date - (D(p["Fecha"]) ?? DateTime.Today).Date).TotalDays + 1 : 1;
+            long dias = porDia ? (long)((D(p["FechaFin"]) ?? D(p["Fecha"]) ?? DateTime.Today).Date - (D(p["Fecha"]) ?? DateTime.Today).Date).TotalDays + 1 : 1;
             return new[] { new JObject { ["Fecha"] = p["FechaCreacion"], ["Pases"] = dias } };
         }
 
@@ -177,7 +177,7 @@ namespace DradeVo.Api
                         return R.Ok(1);
                     }
                     if (c.Obj == null) return R.Err("Faltan las fechas de renovación.");
-                    var usos = new JArray(Usos(p, c));
+                    var usos = new JArray(Usos(p, Bo(Zona(c.IdZona)?["PaseInvitadosFechas"])));
                     // "Same day" renews the pass for today.
                     var err = FechasPase(p, Bo(c.B("MismoDia")) ? DateTime.Today : D(c.B("Fecha")), D(c.B("FechaFin")), Bo(c.B("MismoDia")));
                     if (err != null) return R.Err(err);

@@ -29,7 +29,8 @@ namespace DradeVo.App.Tests
         /// <summary>Picks the photo (the test PNG) and then a second, other one from the gallery; answers the first one's bytes.</summary>
         static byte[] DosFotos(AppSession s)
         {
-            CrossMedia.HostPhotoPath = Foto();
+            string primera = Foto();
+            CrossMedia.HostPhotoPath = primera;
             s.Host.Tap("ImagenIncidente");
             s.Host.Answer("Galería");
             string otra = Path.Combine(Path.GetTempPath(), "dradevo-test-foto2.png");
@@ -37,7 +38,7 @@ namespace DradeVo.App.Tests
             CrossMedia.HostPhotoPath = otra;
             s.Host.Tap("AGREGAR OTRA FOTO");
             s.Host.Answer("Galería");
-            return File.ReadAllBytes(Foto());
+            return File.ReadAllBytes(primera);
         }
 
         /// <summary>The stored incident's photos are the two picked, the first one first.</summary>
