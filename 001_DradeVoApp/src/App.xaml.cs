@@ -270,7 +270,7 @@ namespace DradeVo.App
                     var modelResult2 = await logInModel.AddActualizarDeviceUser(new Entities.NotificacionDevice() { IdPersona = Settings.IdSocio, Token = e.Token, PersonaRegistro = Settings.IdSocio }, Constants.ApiConstants.MarcaJalvirex).ConfigureAwait(false);
                     if (modelResult != null)
                     {
-                        if (modelResult.Error == false)
+                        if (modelResult.Error == false && modelResult2 != null && modelResult2.Error == false)
                         {
                             Settings.HasSendToken = true;
                         }
@@ -289,7 +289,7 @@ namespace DradeVo.App
             }
             catch (Exception ex)
             {
-
+                Settings.HasSendToken = false;
             }
         }
         async void OnPushOpened(object sender, Push.PushNotificationEventArgs e)
