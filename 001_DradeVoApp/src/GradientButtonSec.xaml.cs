@@ -11,7 +11,7 @@ namespace DradeVo.App
         /// Taps work as in GradientButton, with an optional icon label and a bindable height added.
         /// </summary>
         public event EventHandler Clicked;
-        public static readonly BindableProperty CommandProperty = BindableProperty.Create<GradientButton, ICommand>(p => p.Command, null, BindingMode.OneWay);
+        public static readonly BindableProperty CommandProperty = BindableProperty.Create<GradientButtonSec, ICommand>(p => p.Command, null, BindingMode.OneWay);
         public static readonly BindableProperty CommandParameterProperty = BindableProperty.Create<GradientButtonSec, object>(p => p.CommandParameter, null, BindingMode.OneWay);
         public ICommand Command { get { return (ICommand)GetValue(CommandProperty); } set { SetValue(CommandProperty, value); } }
         public object CommandParameter { get { return GetValue(CommandParameterProperty); } set { SetValue(CommandParameterProperty, value); } }
