@@ -27,7 +27,7 @@ namespace DradeVo.App.Helpers
         void OnEntryTextChanged(object sender, TextChangedEventArgs e)
         {
             var entry = (Editor)sender;
-            if (entry.Text.Length > MaxLength)
+            if (entry.Text != null && entry.Text.Length > MaxLength)
             {
                 // The handler is removed while restoring the old text so the assignment does not
                 // trigger it again; an oversized paste is rejected whole, not trimmed.
