@@ -64,6 +64,10 @@ namespace DradeVo.App.Models
                 result.Error = true;
                 result.ErrorDescription = ex.ToString().Contains("ConnectFailure") || ex.ToString().Contains("NameResolutionFailure") ? Messages.ConnectFailure : ex.Message;
             }
+            finally
+            {
+                client.Dispose();
+            }
             return result;
         }
 
@@ -105,6 +109,10 @@ namespace DradeVo.App.Models
             {
                 result.Error = true;
                 result.ErrorDescription = ex.ToString().Contains("ConnectFailure") || ex.ToString().Contains("NameResolutionFailure") ? Messages.ConnectFailure : ex.Message;
+            }
+            finally
+            {
+                client.Dispose();
             }
             return result;
         }
@@ -148,6 +156,10 @@ namespace DradeVo.App.Models
                 result.Error = true;
                 result.ErrorDescription = ex.ToString().Contains("ConnectFailure") || ex.ToString().Contains("NameResolutionFailure") ? Messages.ConnectFailure : ex.Message;
             }
+            finally
+            {
+                client.Dispose();
+            }
             return result;
         }
 
@@ -189,6 +201,10 @@ namespace DradeVo.App.Models
             {
                 result.Error = true;
                 result.ErrorDescription = ex.ToString().Contains("ConnectFailure") || ex.ToString().Contains("NameResolutionFailure") ? Messages.ConnectFailure : ex.Message;
+            }
+            finally
+            {
+                client.Dispose();
             }
             return result;
         }
