@@ -36,7 +36,7 @@ namespace DradeVo.App.Models
             {
                 string url = Settings.ApiUri + "AsambleaApi";
                 var uri = new Uri(string.Format("{0}", url));
-                var response = await client.GetAsync(uri);
+                using (var response = await client.GetAsync(uri))
                 if (response.IsSuccessStatusCode)
                 {
                     string resultado = await response.Content.ReadAsStringAsync();
@@ -62,6 +62,10 @@ namespace DradeVo.App.Models
             {
                 result.Error = true;
                 result.ErrorDescription = ex.ToString().Contains("ConnectFailure") || ex.ToString().Contains("NameResolutionFailure") ? Messages.ConnectFailure : ex.Message;
+            }
+            finally
+            {
+                client.Dispose();
             }
             return result;
         }
