@@ -30,6 +30,7 @@ namespace DradeVo.App.Models
             RootObject<List<Categorias>> result = new RootObject<List<Categorias>>();
 
             HttpClient client = new HttpClient();
+            HttpResponseMessage response = null;
             client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", Settings.Token);
             client.DefaultRequestHeaders.AcceptLanguage.Add(new StringWithQualityHeaderValue(_cultureInfo.TwoLetterISOLanguageName));
 
@@ -37,7 +38,7 @@ namespace DradeVo.App.Models
             {
                 string url = Settings.ApiUri + "CategoriasApi";
                 var uri = new Uri(string.Format("{0}", url));
-                var response = await client.GetAsync(uri);
+                response = await client.GetAsync(uri);
                 if (response.IsSuccessStatusCode)
                 {
                     string resultado = await response.Content.ReadAsStringAsync();
@@ -63,6 +64,11 @@ namespace DradeVo.App.Models
             {
                 result.Error = true;
                 result.ErrorDescription = ex.ToString().Contains("ConnectFailure") || ex.ToString().Contains("NameResolutionFailure") ? Messages.ConnectFailure : ex.Message;
+            }
+            finally
+            {
+                response?.Dispose();
+                client.Dispose();
             }
             return result;
         }
