@@ -32,7 +32,7 @@ namespace DradeVo.App.Models
             {
 
                 var dispositivosUri = new Uri(string.Format(Settings.ApiUri + "PedidoApi?estatus={0}", "23,24,25,26"));
-                var response = await client.GetAsync(dispositivosUri);
+                using (var response = await client.GetAsync(dispositivosUri))
                 if (response.IsSuccessStatusCode)
                 {
                     var content = await response.Content.ReadAsStringAsync();
@@ -57,6 +57,10 @@ namespace DradeVo.App.Models
             {
                 res.Error = true;
                 res.ErrorDescription = ex.ToString().Contains("ConnectFailure") || ex.ToString().Contains("NameResolutionFailure") ? Messages.ConnectFailure : ex.Message;
+            }
+            finally
+            {
+                client.Dispose();
             } // End try / catch
 
             return res;
