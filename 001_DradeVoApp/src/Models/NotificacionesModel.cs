@@ -34,7 +34,7 @@ namespace DradeVo.App.Models
             {
 
                 var uri = new Uri(string.Format(Settings.ApiUri + ApiControllerName + "?page={0}&pageSize={1}", page, pageSize));
-                var response = await client.GetAsync(uri);
+                using (var response = await client.GetAsync(uri))
                 if (response.IsSuccessStatusCode)
                 {
                     var content = await response.Content.ReadAsStringAsync();
@@ -60,6 +60,10 @@ namespace DradeVo.App.Models
                 res.Error = true;
                 res.ErrorDescription = ex.ToString().Contains("ConnectFailure") || ex.ToString().Contains("NameResolutionFailure") ? Messages.ConnectFailure : ex.Message;
             } // End try / catch
+            finally
+            {
+                client.Dispose();
+            }
 
             return res;
         } // End Task<RootObject<List<Notificacion>>> GetListAsync()
@@ -75,7 +79,7 @@ namespace DradeVo.App.Models
             {
 
                 var uri = new Uri(string.Format(Settings.ApiUri + ApiControllerName + "?idNotificacion={0}", idNotificacion));
-                var response = await client.GetAsync(uri);
+                using (var response = await client.GetAsync(uri))
                 if (response.IsSuccessStatusCode)
                 {
                     var content = await response.Content.ReadAsStringAsync();
@@ -101,6 +105,10 @@ namespace DradeVo.App.Models
                 res.Error = true;
                 res.ErrorDescription = ex.ToString().Contains("ConnectFailure") || ex.ToString().Contains("NameResolutionFailure") ? Messages.ConnectFailure : ex.Message;
             } // End try / catch
+            finally
+            {
+                client.Dispose();
+            }
 
             return res;
         } // End Task<RootObject<Notificacion>> GetAsync(long idNotificacion)
