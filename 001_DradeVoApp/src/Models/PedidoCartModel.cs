@@ -31,11 +31,12 @@ namespace DradeVo.App.Models
 
             client.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", Settings.Token);
             client.DefaultRequestHeaders.AcceptLanguage.Add(new System.Net.Http.Headers.StringWithQualityHeaderValue(_cultureInfo.TwoLetterISOLanguageName));
+            System.Net.Http.HttpResponseMessage response = null;
             try
             {
 
                 var dispositivosUri = new Uri(string.Format(Settings.ApiUri + "PedidoApi?estatus={0}", "27"));
-                var response = await client.GetAsync(dispositivosUri);
+                response = await client.GetAsync(dispositivosUri);
                 if (response.IsSuccessStatusCode)
                 {
                     var content = await response.Content.ReadAsStringAsync();
@@ -60,6 +61,11 @@ namespace DradeVo.App.Models
             {
                 res.Error = true;
                 res.ErrorDescription = ex.ToString().Contains("ConnectFailure") || ex.ToString().Contains("NameResolutionFailure") ? Messages.ConnectFailure : ex.Message;
+            }
+            finally
+            {
+                response?.Dispose();
+                client.Dispose();
             } // End try / catch
 
             return res;
@@ -77,14 +83,16 @@ namespace DradeVo.App.Models
             client.DefaultRequestHeaders.AcceptLanguage.Add(new System.Net.Http.Headers.StringWithQualityHeaderValue(_cultureInfo.TwoLetterISOLanguageName));
 
             var result = JsonConvert.SerializeObject(pedido.Select(x => new { idPedido = x.IdPedido, instruccionesEspeciales = x.InstruccionesEspeciales }).ToList());
+            System.Net.Http.StringContent content = null;
+            System.Net.Http.HttpResponseMessage response = null;
 
             try
             {
 
                 var uri = string.Format(Settings.ApiUri + "ConfirmarPedidoApi");
-                var content= new System.Net.Http.StringContent(result, System.Text.Encoding.UTF8, "application/json");
+                content= new System.Net.Http.StringContent(result, System.Text.Encoding.UTF8, "application/json");
 
-                var response = await client.PostAsync(uri, content);
+                response = await client.PostAsync(uri, content);
 
                 if (response.IsSuccessStatusCode)
                 {
@@ -101,6 +109,12 @@ namespace DradeVo.App.Models
             {
                 res.Error = true;
                 res.ErrorDescription = ex.ToString().Contains("ConnectFailure") || ex.ToString().Contains("NameResolutionFailure") ? Messages.ConnectFailure : ex.Message;
+            }
+            finally
+            {
+                response?.Dispose();
+                content?.Dispose();
+                client.Dispose();
             } // End try / catch
 
             return res;
