@@ -29,14 +29,15 @@ namespace DradeVo.App.Models
         public async Task<RootObject<List<Evento>>> GetListAsync()
         {
             var res = new RootObject<List<Evento>>();
-            var client = new HttpClient();
+            using (var client = new HttpClient())
+            {
 
             client.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", Settings.Token);
             client.DefaultRequestHeaders.AcceptLanguage.Add(new System.Net.Http.Headers.StringWithQualityHeaderValue(_cultureInfo.TwoLetterISOLanguageName));
             try
             {
                 var uri = new Uri(string.Format("{0}{1}", Settings.ApiUri, "ReservacionesApi"));
-                var response = await client.GetAsync(uri);
+                using (var response = await client.GetAsync(uri))
                 if (response.IsSuccessStatusCode)
                 {
                     var respuestaApi = JsonConvert.DeserializeObject<RootObject<List<Evento>>>(await response.Content.ReadAsStringAsync());
@@ -58,6 +59,7 @@ namespace DradeVo.App.Models
             {
                 res.Error = true;
                 res.ErrorDescription = ex.ToString().Contains("ConnectFailure") || ex.ToString().Contains("NameResolutionFailure") ? Messages.ConnectFailure : ex.Message;
+            }
             }
             return res;
         }
