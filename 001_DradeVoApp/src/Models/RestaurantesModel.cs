@@ -36,7 +36,7 @@ namespace DradeVo.App.Models
             try
             {
                 var uri = new Uri(string.Format("{0}{1}?idCategoria={2}", Settings.ApiUri, "RestaurantesApi", idCategoria));
-                var response = await client.GetAsync(uri);
+                using (var response = await client.GetAsync(uri))
                 if (response.IsSuccessStatusCode)
                 {
                     var respuestaApi = JsonConvert.DeserializeObject<RootObject<List<Restaurantes>>>(await response.Content.ReadAsStringAsync());
@@ -58,6 +58,10 @@ namespace DradeVo.App.Models
             {
                 res.Error = true;
                 res.ErrorDescription = ex.ToString().Contains("ConnectFailure") || ex.ToString().Contains("NameResolutionFailure") ? Messages.ConnectFailure : ex.Message;
+            }
+            finally
+            {
+                client.Dispose();
             }
             return res;
         }
