@@ -51,11 +51,16 @@ namespace DradeVo.App.Models
                     res.Error = true;
                     res.ErrorDescription = Messages.SignUpError;
                 }
+                response.Dispose();
             }
             catch (Exception ex)
             {
                 res.Error = true;
                 res.ErrorDescription = ex.ToString().Contains("ConnectFailure") || ex.ToString().Contains("NameResolutionFailure") ? Messages.ConnectFailure : ex.Message;
+            }
+            finally
+            {
+                client.Dispose();
             }
             return res;
         }
