@@ -42,7 +42,7 @@ namespace DradeVo.App.Models
             {
                 var uri = string.Format("{0}{1}", Settings.ApiUri, "SugerenciasApi");
                 var content = new StringContent(postBody, Encoding.UTF8, "application/json");
-                var response = await client.PostAsync(uri, content);
+                using (var response = await client.PostAsync(uri, content))
                 if (response.IsSuccessStatusCode)
                 {
                     res = JsonConvert.DeserializeObject<RootObject<int>>(await response.Content.ReadAsStringAsync());
@@ -57,6 +57,10 @@ namespace DradeVo.App.Models
             {
                 res.Error = true;
                 res.ErrorDescription = ex.ToString().Contains("ConnectFailure") || ex.ToString().Contains("NameResolutionFailure") ? Messages.ConnectFailure : ex.Message;
+            }
+            finally
+            {
+                client.Dispose();
             }
             return res;
         }
