@@ -60,7 +60,7 @@ namespace DradeVo.App.Models
             try
             {
                 var uri = new Uri(string.Format("{0}{1}?page={2}&pageSize={3}", Settings.ApiUri, "ViciosOcultosControllerApi", page, pageSize));
-                var response = await client.GetAsync(uri);
+                using (var response = await client.GetAsync(uri))
                 if (response.IsSuccessStatusCode)
                 {
                     string content = await response.Content.ReadAsStringAsync();
@@ -90,6 +90,10 @@ namespace DradeVo.App.Models
                 // string, inner exceptions included, and shown as the localized ConnectFailure
                 // message; any other exception shows its own message.
                 res.ErrorDescription = ex.ToString().Contains("ConnectFailure") || ex.ToString().Contains("NameResolutionFailure") ? Messages.ConnectFailure : ex.Message;
+            }
+            finally
+            {
+                client.Dispose();
             }
             return res;
         }
@@ -132,6 +136,10 @@ namespace DradeVo.App.Models
                 res.Error = true;
                 res.ErrorDescription = ex.ToString().Contains("ConnectFailure") || ex.ToString().Contains("NameResolutionFailure") ? Messages.ConnectFailure : ex.Message;
             }
+            finally
+            {
+                client.Dispose();
+            }
             return res;
         }
 
@@ -169,6 +177,10 @@ namespace DradeVo.App.Models
             {
                 res.Error = true;
                 res.ErrorDescription = ex.ToString().Contains("ConnectFailure") || ex.ToString().Contains("NameResolutionFailure") ? Messages.ConnectFailure : ex.Message;
+            }
+            finally
+            {
+                client.Dispose();
             }
             return res;
         }
