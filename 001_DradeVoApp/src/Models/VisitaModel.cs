@@ -65,11 +65,20 @@ namespace DradeVo.App.Models
                         res.ErrorDescription = Messages.GetGenericError;
                     }
                 }
+                else
+                {
+                    res.Error = true;
+                    res.ErrorDescription = Messages.GetGenericError;
+                }
             }
             catch (Exception ex)
             {
                 res.Error = true;
                 res.ErrorDescription = ex.ToString().Contains("ConnectFailure") || ex.ToString().Contains("NameResolutionFailure") ? Messages.ConnectFailure : ex.Message;
+            }
+            finally
+            {
+                client.Dispose();
             }
             return res;
         }
