@@ -28,7 +28,7 @@ namespace DradeVo.App
 
             // Rebuilds the menu and detail on the main thread whenever the App instance sends
             // "CambioSesion".
-            MessagingCenter.Subscribe<App>(Xamarin.Forms.Application.Current as App, "CambioSesion", async (sender) =>
+            MessagingCenter.Subscribe<App>(this, "CambioSesion", async (sender) =>
             {
                 await NavigationService.BeginInvokeOnMainThreadAsync(InitializeMasterDetail);
             });
@@ -100,6 +100,7 @@ namespace DradeVo.App
 
         protected virtual void OnCerrarSesion()
         {
+            MessagingCenter.Unsubscribe<App>(this, "CambioSesion");
             CerrarSesion?.Invoke(this, EventArgs.Empty);
         }
     }

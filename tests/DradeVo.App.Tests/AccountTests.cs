@@ -207,6 +207,23 @@ namespace DradeVo.App.Tests
             Assert.Contains("Residencial Bosque Real | Actual", s.Page);
         }
 
+        // J06 rule: the root page of a session that was logged out is not rebuilt by the next session's switch.
+        [Fact]
+        public void SwitchResidentialLeavesALoggedOutRootPageAlone()
+        {
+            using var s = new AppSession();
+            s.Login();
+            var anterior = s.Host.Run(() => (MasterDetailPage)s.Host.App.MainPage);
+            var detalle = s.Host.Run(() => anterior.Detail);
+            LogOut(s);
+            s.Login();
+            s.Host.SwitchTab("Perfil");
+            s.Host.TapListItem(null, 1);
+            s.Host.Answer("Sí");
+
+            Assert.Same(detalle, s.Host.Run(() => anterior.Detail));
+        }
+
         // J07: a user without zones lands on my zones after logging in and requests one.
         [Fact]
         public void RequestedZoneIsStoredAndListed()
