@@ -228,6 +228,17 @@ namespace DradeVo.App.Tests
             Assert.Equal("No ha seleccionado todos los complementos necesarios.", s.Host.Dialog.Message);
         }
 
+        // A dish the server does not have shows the server's message.
+        [Fact]
+        public void MissingDishShowsTheServersMessage()
+        {
+            using var s = new AppSession();
+            s.Login();
+            Push(s, new AlimentoDetailPage(9999));
+
+            Assert.Equal("El platillo no existe.", s.Host.Dialog?.Message);
+        }
+
         // J51: a device is unlocked from HardwarePage and the state is kept.
         [Fact]
         public void DeviceStateIsKept()

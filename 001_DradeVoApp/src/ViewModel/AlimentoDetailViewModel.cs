@@ -27,7 +27,11 @@ namespace DradeVo.App.ViewModel
             IsUpdate = IdDetallePedido != 0;
             Cantidad = 1;
             Complementos = new ObservableCollection<ComplementosList>();
-            Buscar();
+            Buscar().ContinueWith(t =>
+            {
+                var ex = t.Exception;
+                Device.BeginInvokeOnMainThread(() => IsLoading = false);
+            }, TaskContinuationOptions.OnlyOnFaulted);
         }
 
         private Alimentos _alimento;
@@ -101,6 +105,7 @@ namespace DradeVo.App.ViewModel
             AlimentoModel model = new AlimentoModel();
             var result = await model.GetAsync(IdAlimento, IdDetallePedido);
             int div = 1;
+            if (!result.Error)
             foreach (var item in result.Result.ComplementosAlimento)
             {
                 div *= item.Complementos.Count();
