@@ -33,12 +33,17 @@ namespace DradeVo.App.ViewModel
 
         public async Task Buscar()
         {
-            Accesos = new ObservableCollection<vAccesosLista>();
+            var lista = new ObservableCollection<vAccesosLista>();
+            Accesos = lista;
             IsLoading = true;
             TipoServicioModel model = new TipoServicioModel();
             var result = await model.GetListAsyncAccesos(0, 10);
             Device.BeginInvokeOnMainThread(async () =>
             {
+                if (!ReferenceEquals(lista, Accesos))
+                {
+                    return;
+                }
                 if (result.Error)
                 {
                     await Application.Current.MainPage.DisplayAlert("Error", result.ErrorDescription, "OK");
