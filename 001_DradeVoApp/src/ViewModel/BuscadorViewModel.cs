@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
@@ -67,6 +68,8 @@ namespace DradeVo.App.ViewModel
                 {
                     SinResidentes = !result.Result.Any();
                     Residente = result.Result;
+                    if (ResidenteSelecionado != null && ResidenteSelecionado.NombreCompleto == texto)
+                        FiltroVisible = false;
                 }
                 IsLoading = false;
             });
@@ -78,8 +81,9 @@ namespace DradeVo.App.ViewModel
                 return;
             IsLoading = true;
             VisitaModel model = new VisitaModel();
-            Busqueda.Id = ResidenteSelecionado.Id;
-            var result = await model.GetAsync(Busqueda.FechaEntrada.Value.ToString("dd/MM/yyyy"), Busqueda.FechaSalida.Value.ToString("dd/MM/yyyy"),Busqueda.Id.HasValue?Convert.ToInt32(Busqueda.Id):0,Busqueda.IdAcceso,Busqueda.PersonaVisita,Busqueda.Marca,Busqueda.Color,Busqueda.Placa,Busqueda.Tarjeton);
+            if (ResidenteSelecionado != null)
+                Busqueda.Id = ResidenteSelecionado.Id;
+            var result = await model.GetAsync(Busqueda.FechaEntrada.Value.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture), Busqueda.FechaSalida.Value.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture),Busqueda.Id.HasValue?Convert.ToInt32(Busqueda.Id):0,Busqueda.IdAcceso,Busqueda.PersonaVisita,Busqueda.Marca,Busqueda.Color,Busqueda.Placa,Busqueda.Tarjeton);
             ListVisitas = new ObservableCollection<Busqueda>();
             Device.BeginInvokeOnMainThread(async () =>
             {
