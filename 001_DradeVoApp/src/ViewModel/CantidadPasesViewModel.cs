@@ -66,12 +66,12 @@ namespace DradeVo.App.ViewModel
             {
                 if (pasesRestantesResult.Error)
                 {
-                    isVisibleNombreCompleto=false;
+                    IsVisibleNombreCompleto=false;
                     return;
                 }
                 else
                 {
-                    isVisibleNombreCompleto = true;
+                    IsVisibleNombreCompleto = true;
                     NumPases = pasesRestantesResult.Result.Restantes;
                     TituloPases = "NÚMERO DE PASES DISPONIBLES: " + NumPases.ToString();
 
