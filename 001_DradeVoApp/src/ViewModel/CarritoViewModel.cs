@@ -24,6 +24,7 @@ namespace DradeVo.App.ViewModel
     {
         ObservableCollection<PedidoCart> _pedidoCart;
         int _height;
+        bool _guardadoOk;
 
         public int Height
         {
@@ -94,6 +95,7 @@ namespace DradeVo.App.ViewModel
             ResourceManager resmgr = new ResourceManager("DradeVo.App.Resources.AppResources", typeof(TranslateExtension).GetTypeInfo().Assembly);
             CultureInfo ci = Plugin.Multilingual.CrossMultilingual.Current.CurrentCultureInfo;
             var result = await model.PostAsync(PedidoCart.ToList());
+            _guardadoOk = !result.Error;
             if (result.Error)
             {
                 await Application.Current.MainPage.DisplayAlert("Error", result.ErrorDescription, "OK");
@@ -125,7 +127,8 @@ namespace DradeVo.App.ViewModel
                             }
                         }
                         await Guardar();
-                        this.RaisePropertyChanged("Cerrar");
+                        if (_guardadoOk)
+                            this.RaisePropertyChanged("Cerrar");
                     }
                 });
             }
