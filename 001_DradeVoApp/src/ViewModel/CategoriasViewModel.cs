@@ -67,6 +67,7 @@ namespace DradeVo.App.ViewModel
                     {
                         Categoria.Add(item);
                     }
+                    SinCategorias = Categoria.Count == 0;
                 }
                 IsLoading = false;
             }
