@@ -181,7 +181,7 @@ namespace DradeVo.App.ViewModel
             DateTime lastDayMonth = new DateTime(anio, mes, DateTime.DaysInMonth(anio, mes));
 
             ReservacionesModel modelReservLista = new ReservacionesModel();
-            var eventosResult = await modelReservLista.GetListAsync(IdArea, firstDayMonth.ToString("dd/MM/yyyy"), lastDayMonth.ToString("dd/MM/yyyy"));
+            var eventosResult = await modelReservLista.GetListAsync(IdArea, firstDayMonth.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture), lastDayMonth.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture));
 
             if (eventosResult.Error)
             {
