@@ -71,6 +71,30 @@ namespace DradeVo.App.Tests
             Assert.Contains("| Disponible | 11:00 a.\u00a0m. - 12:00 p.\u00a0m.", s.Page);
         }
 
+        // A reservation that runs past midnight keeps its late slots taken.
+        [Fact]
+        public void NightReservationBlocksTheLateSlots()
+        {
+            using var s = new AppSession();
+            var dia = DateTime.Today.AddDays(1);
+            lock (s.Store)
+            {
+                foreach (var h in s.Store.All("AreasHorario").Where(h => (long)h["IdArea"] == 4)) h["HoraFin"] = "23:59:00";
+                s.Store.Add("Eventos", "IdEvento", new Newtonsoft.Json.Linq.JObject
+                {
+                    ["IdArea"] = 4, ["IdUser"] = 4, ["Nombre"] = "Torneo nocturno", ["LugaresReserva"] = 1,
+                    ["FechaInicio"] = Store.Iso(dia.AddHours(22)), ["FechaFin"] = Store.Iso(dia.AddHours(25))
+                });
+            }
+            s.Login();
+            s.Host.Tap("GridAreas");
+            s.Host.Tap("Cancha de pádel");
+            s.Host.Tap("Horario");
+            s.Host.SetDate("DpFecha", dia);
+
+            Assert.Contains("| No disponible | 10:30 p.\u00a0m. - 11:30 p.\u00a0m.", s.Page);
+        }
+
         // J24: reserve an hour slot of an area with a resource, observations and a photo; no slot or a skipped hour is refused.
         [Fact]
         public void ResidentReservesHourSlotsFromTheArea()

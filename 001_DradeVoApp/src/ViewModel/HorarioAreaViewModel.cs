@@ -2,6 +2,7 @@ using DradeVo.App.Entities;
 using DradeVo.App.Models;
 using GalaSoft.MvvmLight;
 using System;
+using System.Globalization;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using Xamarin.Forms;
@@ -69,7 +70,7 @@ namespace DradeVo.App.ViewModel
 
             AreasModel modelAreasHorario = new AreasModel();
             EventosModel modelEvento = new EventosModel();
-            var horarioResult = await modelAreasHorario.GetListAsync(diaSemana, IdArea, Fecha.ToString("dd/MM/yyyy"));
+            var horarioResult = await modelAreasHorario.GetListAsync(diaSemana, IdArea, Fecha.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture));
             var eventosResult = await modelEvento.GetListAsync(Fecha, IdArea);
             Horarios = new ObservableCollection<HorarioAreas>();
 
@@ -98,17 +99,19 @@ namespace DradeVo.App.ViewModel
                             var ocupado = false;
                             foreach (var evento in eventosResult.Result)
                             {
-                                if (timeBegin >= evento.FechaInicio.TimeOfDay && timeBegin < evento.FechaFin.TimeOfDay)
+                                var inicioEvento = evento.FechaInicio - fecha.Date;
+                                var finEvento = evento.FechaFin - fecha.Date;
+                                if (timeBegin >= inicioEvento && timeBegin < finEvento)
                                 {
                                     disponible = false;
                                     ocupado = true;
                                 }
-                                else if (evento.FechaInicio.TimeOfDay > timeBegin && evento.FechaInicio.TimeOfDay < timeBegin.Add(TimeSpan.FromMinutes(30)))
+                                else if (inicioEvento > timeBegin && inicioEvento < timeBegin.Add(TimeSpan.FromMinutes(_tiempoMinReserva)))
                                 {
                                     disponible = false;
                                     ocupado = true;
                                 }
-                                else if (evento.FechaFin.TimeOfDay > timeBegin && evento.FechaFin.TimeOfDay < timeBegin.Add(TimeSpan.FromMinutes(30)))
+                                else if (finEvento > timeBegin && finEvento < timeBegin.Add(TimeSpan.FromMinutes(_tiempoMinReserva)))
                                 {
                                     disponible = false;
                                     ocupado = true;
