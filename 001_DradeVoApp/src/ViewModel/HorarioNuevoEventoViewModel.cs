@@ -183,7 +183,7 @@ namespace DradeVo.App.ViewModel
 
             RootObject<Areas> area = await modelArea.GetAsync(IdArea);
             RootObject<List<AreasHorario>> horario =
-                await modelArea.GetListAsync(idDia, IdArea, Fecha.ToString("dd/MM/yyyy"));
+                await modelArea.GetListAsync(idDia, IdArea, Fecha.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture));
             RootObject<List<Evento>> eventos = await modelEvento.GetListAsync(Fecha, IdArea);
 
 
@@ -191,7 +191,7 @@ namespace DradeVo.App.ViewModel
             {
                 if (horario.Error || eventos.Error)
                 {
-                    await Application.Current.MainPage.DisplayAlert("Error", horario.ErrorDescription, "OK");
+                    await Application.Current.MainPage.DisplayAlert("Error", horario.Error ? horario.ErrorDescription : eventos.ErrorDescription, "OK");
                     SinHorarios = true;
                     IsLoading = false;
                     return;
@@ -283,10 +283,14 @@ namespace DradeVo.App.ViewModel
                                 HoraFin = horainicio.Add(TimeSpan.FromMinutes(_tiempoMinReserva)),
                                 Disponible = disponible,
                                 Ocupado = ocupado,
-                                LugaresDisponibles = ocupado ? resmgr.GetString("NoDisponible", ci) : resmgr.GetString("Disponible")
+                                LugaresDisponibles = ocupado ? resmgr.GetString("NoDisponible", ci) : resmgr.GetString("Disponible", ci)
                             });
 
                             horainicio = horainicio.Add(TimeSpan.FromMinutes(_tiempoMinReserva));
+                        }
+                        else
+                        {
+                            break;
                         }
                     }
                 }
