@@ -253,13 +253,15 @@ namespace DradeVo.App.ViewModel
             {
                 int n = 0;
 
-                file.GetStream().CopyTo(memoryStream);
+                using (Stream stream = file.GetStream())
+                    stream.CopyTo(memoryStream);
                 ima = memoryStream.ToArray();
                 while (n < 10)
                 {
                     if (ima.Count() == 0)
                     {
-                        file.GetStream().CopyTo(memoryStream);
+                        using (Stream stream = file.GetStream())
+                            stream.CopyTo(memoryStream);
                         ima = memoryStream.ToArray();
                         await Task.Delay(1000);
                     }
@@ -267,6 +269,7 @@ namespace DradeVo.App.ViewModel
                     n++;
                 }
             }
+            file.Dispose();
 
             IncidenteChat incidente = new IncidenteChat
             {
@@ -315,13 +318,15 @@ namespace DradeVo.App.ViewModel
             {
                 int n = 0;
 
-                file.GetStream().CopyTo(memoryStream);
+                using (Stream stream = file.GetStream())
+                    stream.CopyTo(memoryStream);
                 ima = memoryStream.ToArray();
                 while (n < 10)
                 {
                     if (ima.Count() == 0)
                     {
-                        file.GetStream().CopyTo(memoryStream);
+                        using (Stream stream = file.GetStream())
+                            stream.CopyTo(memoryStream);
                         ima = memoryStream.ToArray();
                         await Task.Delay(1000);
                     }
@@ -329,6 +334,7 @@ namespace DradeVo.App.ViewModel
                     n++;
                 }
             }
+            file.Dispose();
 
             IncidenteChat incidente = new IncidenteChat
             {
