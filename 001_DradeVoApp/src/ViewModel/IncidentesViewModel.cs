@@ -83,11 +83,13 @@ namespace DradeVo.App.ViewModel
 
         public async Task Buscar()
         {
-            Incidentes = new ObservableCollection<Incidentes>();
+            var lista = new ObservableCollection<Incidentes>();
+            Incidentes = lista;
             IsLoading = true;
             IncidentesModel model = new IncidentesModel();
             RootObject<List<Incidentes>> result = await model.GetListAsync(0, 10);
-            if (result.TotalCount > 0)
+            SinIncidentes = result.TotalCount == 0;
+            if (result.Error || result.TotalCount > 0)
             {
                 Device.BeginInvokeOnMainThread(async () =>
                 {
@@ -101,7 +103,7 @@ namespace DradeVo.App.ViewModel
                         SinIncidentes = false;
                         foreach (Incidentes incidente in result.Result)
                         {
-                            Incidentes.Add(incidente);
+                            lista.Add(incidente);
                         }
 
                         Incidentes e = Incidentes.FirstOrDefault(x => x.Atendido && !x.Calificacion.HasValue);
