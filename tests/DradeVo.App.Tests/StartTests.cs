@@ -38,6 +38,22 @@ namespace DradeVo.App.Tests
             Assert.Equal("", Settings.Token);
         }
 
+        // Dismissing the residential choice stays on the login page, logged out.
+        [Fact]
+        public void DismissedResidentialChoiceStaysOnLogin()
+        {
+            using var s = new AppSession();
+            s.Host.Type("EntryLogin", AppSession.Residente);
+            s.Host.Type("EntryPassword", AppSession.ResidentePassword);
+            s.Host.Tap("INGRESAR");
+            Assert.Equal("actionsheet", s.Host.Dialog?.Kind);
+            s.Host.Answer(null);
+
+            Assert.IsType<WelcomeView>(s.Host.CurrentPage);
+            Assert.Empty(s.Host.Errors);
+            Assert.Equal("", Settings.Token);
+        }
+
         // J01: with "remember password" on, the next start logs in by itself.
         [Fact]
         public void RememberedPasswordLogsInOnTheNextStart()

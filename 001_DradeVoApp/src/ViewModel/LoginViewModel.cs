@@ -139,7 +139,7 @@ namespace DradeVo.App.ViewModel
                             if (resultZonas.Result.Count > 1)
                             {
                                 var answer = await App.Current.MainPage.DisplayActionSheet(resmgr.GetString("QueResidencialAcceder", ci), null, resmgr.GetString("CANCELAR", ci), resultZonas.Result.Select(x => x.Nombre).ToArray());
-                                if (answer == resmgr.GetString("CANCELAR", ci))
+                                if (answer == null || answer == resmgr.GetString("CANCELAR", ci))
                                 {
                                     IsLoading = false;
                                     return;
