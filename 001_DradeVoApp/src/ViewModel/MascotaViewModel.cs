@@ -179,25 +179,25 @@ namespace DradeVo.App.ViewModel
             using (var memoryStream = new System.IO.MemoryStream())
             {
                 var counter = 0;
-                file.GetStream().CopyTo(memoryStream);
+                using (var photoStream = file.GetStream()) photoStream.CopyTo(memoryStream);
                 fileBytes = memoryStream.ToArray();
                 while (counter < 10)
                 {
                     if (fileBytes.Count() == 0)
                     {
-                        file.GetStream().CopyTo(memoryStream);
+                        using (var retryStream = file.GetStream()) retryStream.CopyTo(memoryStream);
                         fileBytes = memoryStream.ToArray();
                         await Task.Delay(1000);
                     }
                     counter++;
                 }
             }
+            file.Dispose();
 
             Mascota.Foto_1 = fileBytes;
-            System.IO.Stream stream = new System.IO.MemoryStream(fileBytes);
             var img = ImageSource.FromStream(() =>
             {
-                return stream;
+                return new System.IO.MemoryStream(fileBytes);
             });
             Image = img;
 
@@ -236,25 +236,25 @@ namespace DradeVo.App.ViewModel
             using (var memoryStream = new System.IO.MemoryStream())
             {
                 var counter = 0;
-                file.GetStream().CopyTo(memoryStream);
+                using (var photoStream = file.GetStream()) photoStream.CopyTo(memoryStream);
                 fileBytes = memoryStream.ToArray();
                 while (counter < 10)
                 {
                     if (fileBytes.Count() == 0)
                     {
-                        file.GetStream().CopyTo(memoryStream);
+                        using (var retryStream = file.GetStream()) retryStream.CopyTo(memoryStream);
                         fileBytes = memoryStream.ToArray();
                         await Task.Delay(1000);
                     }
                     counter++;
                 }
             }
+            file.Dispose();
 
             Mascota.Foto_1 = fileBytes;
-            System.IO.Stream stream = new System.IO.MemoryStream(fileBytes);
             var img = ImageSource.FromStream(() =>
             {
-                return stream;
+                return new System.IO.MemoryStream(fileBytes);
             });
             Image = img;
 
