@@ -41,7 +41,8 @@ namespace DradeVo.App.ViewModel
         public async Task Buscar()
         {
             IsLoading = true;
-            Mascotas = new ObservableCollection<RegistrosUser>();
+            var mascotas = new ObservableCollection<RegistrosUser>();
+            Mascotas = mascotas;
             MascotasModel newRestService = new MascotasModel();
             var response = await newRestService.GetAsync(41);
             var result = response;
@@ -59,7 +60,7 @@ namespace DradeVo.App.ViewModel
 
                     foreach (var x in result.Result)
                     {
-                        Mascotas.Add(x);
+                        mascotas.Add(x);
                     }
                 }
                 IsLoading = false;
