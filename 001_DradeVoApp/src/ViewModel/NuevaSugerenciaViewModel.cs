@@ -92,7 +92,7 @@ namespace DradeVo.App.ViewModel
 
             if (!Plugin.Media.CrossMedia.Current.IsCameraAvailable || !Plugin.Media.CrossMedia.Current.IsTakePhotoSupported)
             {
-                await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Error", resmgr.GetString("NoSeEncontroUnaCámaraDisponible"), "OK");
+                await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Error", resmgr.GetString("NoSeEncontroUnaCámaraDisponible", ci), "OK");
                 return;
             }
 
@@ -116,23 +116,23 @@ namespace DradeVo.App.ViewModel
             using (System.IO.MemoryStream memory = new System.IO.MemoryStream())
             {
                 int contador = 0;
-                file.GetStream().CopyTo(memory);
+                using (var s = file.GetStream()) s.CopyTo(memory);
                 ByteBuffeImage = memory.ToArray();
 
                 while (contador < 10)
                 {
                     if (ByteBuffeImage.Count() == 0)
                     {
-                        file.GetStream().CopyTo(memory);
+                        using (var s = file.GetStream()) s.CopyTo(memory);
                         ByteBuffeImage = memory.ToArray();
                         await Task.Delay(1000);
                     }
                     contador++;
                 }
             }
+            file.Dispose();
             Sugerencia.FotoBytes = ByteBuffeImage;
-            var stream = new MemoryStream(ByteBuffeImage);
-            ImageSource Imagen = ImageSource.FromStream(() => { return stream; });
+            ImageSource Imagen = ImageSource.FromStream(() => { return new MemoryStream(ByteBuffeImage); });
             Image = Imagen;
         }
 
@@ -166,23 +166,23 @@ namespace DradeVo.App.ViewModel
             using (System.IO.MemoryStream memory = new System.IO.MemoryStream())
             {
                 int contador = 0;
-                file.GetStream().CopyTo(memory);
+                using (var s = file.GetStream()) s.CopyTo(memory);
                 ByteBuffeImage = memory.ToArray();
 
                 while (contador < 10)
                 {
                     if (ByteBuffeImage.Count() == 0)
                     {
-                        file.GetStream().CopyTo(memory);
+                        using (var s = file.GetStream()) s.CopyTo(memory);
                         ByteBuffeImage = memory.ToArray();
                         await Task.Delay(1000);
                     }
                     contador++;
                 }
             }
+            file.Dispose();
             Sugerencia.FotoBytes = ByteBuffeImage;
-            var stream = new MemoryStream(ByteBuffeImage);
-            ImageSource Imagen = ImageSource.FromStream(() => { return stream; });
+            ImageSource Imagen = ImageSource.FromStream(() => { return new MemoryStream(ByteBuffeImage); });
             Image = Imagen;
         }
 
