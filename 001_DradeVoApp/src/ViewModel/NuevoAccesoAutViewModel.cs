@@ -130,7 +130,7 @@ namespace DradeVo.App.ViewModel
 
             if (!Plugin.Media.CrossMedia.Current.IsCameraAvailable || !Plugin.Media.CrossMedia.Current.IsTakePhotoSupported)
             {
-                await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Error", resmgr.GetString("NoSeEncontroUnaCámaraDisponible"), "OK");
+                await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Error", resmgr.GetString("NoSeEncontroUnaCámaraDisponible", ci), "OK");
                 return;
             }
 
@@ -151,17 +151,18 @@ namespace DradeVo.App.ViewModel
             if (file == null)
                 return;
             byte[] ByteBuffeImage;
+            using (file)
             using (System.IO.MemoryStream memory = new System.IO.MemoryStream())
             {
                 int contador = 0;
-                file.GetStream().CopyTo(memory);
+                using (var s = file.GetStream()) s.CopyTo(memory);
                 ByteBuffeImage = memory.ToArray();
 
                 while (contador < 10)
                 {
                     if (ByteBuffeImage.Count() == 0)
                     {
-                        file.GetStream().CopyTo(memory);
+                        using (var s = file.GetStream()) s.CopyTo(memory);
                         ByteBuffeImage = memory.ToArray();
                         await Task.Delay(1000);
                     }
@@ -169,8 +170,7 @@ namespace DradeVo.App.ViewModel
                 }
             }
             Acceso.Foto = ByteBuffeImage;
-            var stream = new MemoryStream(ByteBuffeImage);
-            ImageSource Imagen = ImageSource.FromStream(() => { return stream; });
+            ImageSource Imagen = ImageSource.FromStream(() => { return new MemoryStream(ByteBuffeImage); });
             Image = Imagen;
         }
 
@@ -201,17 +201,18 @@ namespace DradeVo.App.ViewModel
                 return;
 
             byte[] ByteBuffeImage;
+            using (file)
             using (System.IO.MemoryStream memory = new System.IO.MemoryStream())
             {
                 int contador = 0;
-                file.GetStream().CopyTo(memory);
+                using (var s = file.GetStream()) s.CopyTo(memory);
                 ByteBuffeImage = memory.ToArray();
 
                 while (contador < 10)
                 {
                     if (ByteBuffeImage.Count() == 0)
                     {
-                        file.GetStream().CopyTo(memory);
+                        using (var s = file.GetStream()) s.CopyTo(memory);
                         ByteBuffeImage = memory.ToArray();
                         await Task.Delay(1000);
                     }
@@ -219,8 +220,7 @@ namespace DradeVo.App.ViewModel
                 }
             }
             Acceso.Foto = ByteBuffeImage;
-            var stream = new MemoryStream(ByteBuffeImage);
-            ImageSource Imagen = ImageSource.FromStream(() => { return stream; });
+            ImageSource Imagen = ImageSource.FromStream(() => { return new MemoryStream(ByteBuffeImage); });
             Image = Imagen;
         }
 
