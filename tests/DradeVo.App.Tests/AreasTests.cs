@@ -183,6 +183,20 @@ namespace DradeVo.App.Tests
             }
         }
 
+        // J24 rule: saving before an area is chosen asks for one.
+        [Fact]
+        public void ReservationWithoutAnAreaAsksForOne()
+        {
+            using var s = new AppSession();
+            s.Login();
+            s.Host.Tap("GridReservaciones");
+            s.Host.Tap("NUEVA RESERVACIÓN");
+            s.Host.Tap("GUARDAR RESERVACIÓN");
+
+            Assert.Equal("Debe seleccionar un área.", s.Host.Dialog.Message);
+            Assert.Empty(s.Host.Errors);
+        }
+
         // J25: my reservation is listed (also on EventosPage when pushed), opens and is cancelled.
         [Fact]
         public void ResidentCancelsHisReservation()

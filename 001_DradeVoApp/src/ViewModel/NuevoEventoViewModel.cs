@@ -492,24 +492,24 @@ namespace DradeVo.App.ViewModel
             {
                 return;
             }
+            using (file)
             using (var memoryStream = new System.IO.MemoryStream())
             {
                 int count = 0;
-                file.GetStream().CopyTo(memoryStream);
+                using (var fileStream = file.GetStream()) fileStream.CopyTo(memoryStream);
                 byte[] bytes = memoryStream.ToArray();
                 while (count < 10)
                 {
                     if (bytes.Count() == 0)
                     {
-                        file.GetStream().CopyTo(memoryStream);
+                        using (var fileStream = file.GetStream()) fileStream.CopyTo(memoryStream);
                         bytes = memoryStream.ToArray();
                         await Task.Delay(1000);
                     }
                     count++;
                 }
                 Evento.FotoByteArray = bytes;
-                var stream = new System.IO.MemoryStream(bytes);
-                var streamImage = ImageSource.FromStream(() => stream);
+                var streamImage = ImageSource.FromStream(() => new System.IO.MemoryStream(bytes));
                 Image = streamImage;
             }
         }
@@ -561,6 +561,11 @@ namespace DradeVo.App.ViewModel
                 {
                     ResourceManager resmgr = new ResourceManager("DradeVo.App.Resources.AppResources", typeof(Helpers.TranslateExtension).GetTypeInfo().Assembly);
                     var ci = CrossMultilingual.Current.CurrentCultureInfo;
+                    if (Area == null)
+                    {
+                        await Application.Current.MainPage.DisplayAlert(resmgr.GetString("Error", ci), resmgr.GetString("DebeSeleccionarUnArea", ci), "ok");
+                        return;
+                    }
                     if (Area.IdModoReservacion == 151)
                     {
                         if (FechasEvento == null)
