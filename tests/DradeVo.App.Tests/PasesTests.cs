@@ -100,6 +100,28 @@ namespace DradeVo.App.Tests
             Assert.IsType<NuevoPaseInvitadoPage>(s.Host.CurrentPage);
         }
 
+        // J13 rule: the last pass left may be used.
+        [Fact]
+        public void TheLastPassLeftCanBeUsed()
+        {
+            using var s = new AppSession();
+            s.Login();
+            s.Host.Tap("GridPaseInvitado");
+            s.Host.Tap("pases disponibles");
+            int restantes = int.Parse(Regex.Match(s.Host.Dialog.Message, @"DISPONIBLES: (\d+)").Groups[1].Value);
+            s.Host.Answer(null);
+            lock (s.Store) s.Store.Find("Zonas", "IdZona", 1)["LimitePasesInvitados"] = (int)s.Store.Find("Zonas", "IdZona", 1)["LimitePasesInvitados"] - restantes + 1;
+            NuevoPase(s, "Eva", "Gil", "Mora");
+            s.Host.SetDate("DpFecha", DateTime.Today.AddDays(1));
+            s.Host.SetDate("DpFechaFin", DateTime.Today.AddDays(1));
+            s.Host.Tap("GUARDAR PASE");
+
+            Assert.Contains("Se te descontaran 1 pases. Al finalizar contarás con 0", s.Host.Dialog.Message);
+            s.Host.Answer("Sí");
+            s.Host.Answer("OK");
+            Assert.NotNull(Pase(s, "Eva Gil Mora"));
+        }
+
         // J14: open a pass (its QR is its code), share it (text and image), unmark it as favourite, renew an expired one for a range, delete it.
         [Fact]
         public void ResidentManagesHisGuestPasses()
@@ -181,6 +203,25 @@ namespace DradeVo.App.Tests
             Assert.Contains("Pase secundario", s.Page);
             Assert.Contains("Pedro Soto Vega", s.Page);
             Assert.Equal((string)pase["Hash"], Qr(s));
+        }
+
+        // J15 rule: a pass the server refuses keeps the name as typed, so once the date is mended it is stored once.
+        [Fact]
+        public void RefusedPassSavedAgainKeepsTheGuestsName()
+        {
+            using var s = new AppSession();
+            s.Login();
+            s.Host.Tap("GridPaseSecundario");
+            NuevoPase(s, "Eva", "Gil", "Mora");
+            s.Host.SetDate("DpFecha", DateTime.Today.AddDays(-1));
+            s.Host.Tap("GUARDAR PASE");
+            Assert.Equal("La fecha del pase no puede ser anterior a hoy.", s.Host.Dialog.Message);
+            s.Host.Answer(null);
+            s.Host.SetDate("DpFecha", DateTime.Today.AddDays(1));
+            s.Host.Tap("GUARDAR PASE");
+            s.Host.Answer(null);
+
+            Assert.NotNull(Pase(s, "Eva Gil Mora"));
         }
 
         // J16: each exit code (for me, Uber/taxi, guest drop-off) shows a code the server issued; when it runs out the page closes.

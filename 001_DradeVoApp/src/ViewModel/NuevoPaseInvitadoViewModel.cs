@@ -295,6 +295,12 @@ namespace DradeVo.App.ViewModel
                 }
             }
 
+            if (FechaFinVisible && Pase.FechaFin < Pase.Fecha)
+            {
+                await Application.Current.MainPage.DisplayAlert("Error", "La Fecha Fin no puede ser menor a la Fecha Inicio", "OK");
+                return;
+            }
+
             IsLoading = true;
 
             PaseInvitadoModel model = new PaseInvitadoModel();
@@ -371,7 +377,7 @@ namespace DradeVo.App.ViewModel
 
                     int newRestantes = restantesResult.Result.Restantes - nroPasesDescontar;
 
-                    if (newRestantes < 1)
+                    if (newRestantes < 0)
                     {
                         await Application.Current.MainPage.DisplayAlert("Error", "No cuenta con pases suficientes.", "OK");
                         IsLoading = false;
@@ -391,7 +397,7 @@ namespace DradeVo.App.ViewModel
                         resmgr.GetString("ParaMasInformacion", ci);
                 }
 
-                var answer = await Application.Current.MainPage.DisplayAlert(titulo, mensaje, resmgr.GetString("Si", ci), resmgr.GetString("No"));
+                var answer = await Application.Current.MainPage.DisplayAlert(titulo, mensaje, resmgr.GetString("Si", ci), resmgr.GetString("No", ci));
                 if (!answer)
                 {
                     IsLoading = false;
@@ -400,6 +406,7 @@ namespace DradeVo.App.ViewModel
 
             }
 
+            string nombreOriginal = Pase.NombreInvitado;
             if (Settings.NombreCompletoPasesInvitados)
             {
                 Pase.NombreInvitado = $"{Pase.NombreInvitado.Trim()} {Pase.ApellidoPInvitado.Trim()} {Pase.ApellidoMInvitado.Trim()}";
@@ -413,6 +420,7 @@ namespace DradeVo.App.ViewModel
 
             if (result.Error)
             {
+                Pase.NombreInvitado = nombreOriginal;
                 await Application.Current.MainPage.DisplayAlert("Error", result.ErrorDescription, "OK");
             }
             else
