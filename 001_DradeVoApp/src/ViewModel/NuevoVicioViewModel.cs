@@ -193,7 +193,7 @@ namespace DradeVo.App.ViewModel
 
             if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
             {
-                await Application.Current.MainPage.DisplayAlert("Error", resmgr.GetString("NoSeEncontroUnaCámaraDisponible"), "OK");
+                await Application.Current.MainPage.DisplayAlert("Error", resmgr.GetString("NoSeEncontroUnaCámaraDisponible", ci), "OK");
                 return;
             }
 
@@ -217,26 +217,25 @@ namespace DradeVo.App.ViewModel
             using (MemoryStream memStream = new MemoryStream())
             {
                 int contador = 0;
-                photo.GetStream().CopyTo(memStream);
+                using (Stream fotoStream = photo.GetStream()) fotoStream.CopyTo(memStream);
                 byteArray = memStream.ToArray();
                 while (contador < 10)
                 {
                     if (byteArray.Count() == 0)
                     {
-                        photo.GetStream().CopyTo(memStream);
+                        using (Stream fotoStream = photo.GetStream()) fotoStream.CopyTo(memStream);
                         byteArray = memStream.ToArray();
                         await Task.Delay(1000);
                     }
                     contador++;
                 }
             }
+            photo.Dispose();
             Incidente.FotoBytes = byteArray;
-
-            Stream photoStream = new MemoryStream(byteArray);
 
             Image = ImageSource.FromStream(() =>
             {
-                return photoStream;
+                return new MemoryStream(byteArray);
             });
         }
 
@@ -270,26 +269,25 @@ namespace DradeVo.App.ViewModel
             using (MemoryStream memStream = new MemoryStream())
             {
                 int contador = 0;
-                photo.GetStream().CopyTo(memStream); // tomamos la foto y la copiamos en un stream de memoria
+                using (Stream fotoStream = photo.GetStream()) fotoStream.CopyTo(memStream); // tomamos la foto y la copiamos en un stream de memoria
                 byteArray = memStream.ToArray(); //tomamos de memoria ese stream y lo convertimos a un array de bytes
                 while (contador < 10)
                 {
                     if (byteArray.Count() == 0) //verificamos si ya existe el archivo completo para grabarlo
                     {
-                        photo.GetStream().CopyTo(memStream); //lo volvemos a copiar si es 0
+                        using (Stream fotoStream = photo.GetStream()) fotoStream.CopyTo(memStream); //lo volvemos a copiar si es 0
                         byteArray = memStream.ToArray(); // lo volvemos a gruardar en el arreglo auqi de bytes
                         await Task.Delay(1000);
                     }
                     contador++;
                 }
             }
+            photo.Dispose();
             Incidente.FotoBytes = byteArray;
-
-            Stream photoStream = new MemoryStream(byteArray);
 
             Image = ImageSource.FromStream(() =>
             {
-                return photoStream;
+                return new MemoryStream(byteArray);
             });
         }
 
