@@ -181,17 +181,20 @@ namespace DradeVo.App.ViewModel
 
 
             byte[] bytes;
+            using (file)
             using (var memoryStream = new MemoryStream())
             {
                 int count = 0;
-                file.GetStream().CopyTo(memoryStream);
+                using (var fileStream = file.GetStream())
+                    fileStream.CopyTo(memoryStream);
                 bytes = memoryStream.ToArray();
 
                 while (count < 10)
                 {
                     if (bytes.Count() == 0)
                     {
-                        file.GetStream().CopyTo(memoryStream);
+                        using (var fileStream = file.GetStream())
+                            fileStream.CopyTo(memoryStream);
                         bytes = memoryStream.ToArray();
                         await Task.Delay(1000);
                     }
@@ -200,9 +203,7 @@ namespace DradeVo.App.ViewModel
                 }
             }
 
-            Stream currentStream = new MemoryStream(bytes);
-
-            var image = ImageSource.FromStream(() => currentStream);
+            var image = ImageSource.FromStream(() => new MemoryStream(bytes));
 
 
             switch (numeroImagen)
@@ -260,17 +261,20 @@ namespace DradeVo.App.ViewModel
             }
 
             byte[] bytes;
+            using (file)
             using (var memoryStream = new MemoryStream())
             {
                 int count = 0;
-                file.GetStream().CopyTo(memoryStream);
+                using (var fileStream = file.GetStream())
+                    fileStream.CopyTo(memoryStream);
                 bytes = memoryStream.ToArray();
 
                 while (count < 10)
                 {
                     if (bytes.Count() == 0)
                     {
-                        file.GetStream().CopyTo(memoryStream);
+                        using (var fileStream = file.GetStream())
+                            fileStream.CopyTo(memoryStream);
                         bytes = memoryStream.ToArray();
                         await Task.Delay(1000);
                     }
@@ -279,9 +283,7 @@ namespace DradeVo.App.ViewModel
                 }
             }
 
-            Stream currentStream = new MemoryStream(bytes);
-
-            var image = ImageSource.FromStream(() => currentStream);
+            var image = ImageSource.FromStream(() => new MemoryStream(bytes));
 
 
             switch (numeroImagen)
