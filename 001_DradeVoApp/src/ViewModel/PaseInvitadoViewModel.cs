@@ -355,7 +355,7 @@ namespace DradeVo.App.ViewModel
                     mensaje += $"{resmgr.GetString("ParaMasInformacion", ci)}";
                 }
 
-                var confirmar = await Application.Current.MainPage.DisplayAlert(titulo, mensaje, resmgr.GetString("Si", ci), resmgr.GetString("No"));
+                var confirmar = await Application.Current.MainPage.DisplayAlert(titulo, mensaje, resmgr.GetString("Si", ci), resmgr.GetString("No", ci));
 
                 if (!confirmar)
                 {
