@@ -111,14 +111,14 @@ namespace DradeVo.App.ViewModel
             using (var memoryStream = new System.IO.MemoryStream())
             {
                 int waitCounter = 0;
-                file.GetStream().CopyTo(memoryStream);
+                using (var fileStream = file.GetStream()) fileStream.CopyTo(memoryStream);
                 photo = memoryStream.ToArray();
 
                 while (waitCounter < 10)
                 {
                     if (photo.Count() == 0)
                     {
-                        file.GetStream().CopyTo(memoryStream);
+                        using (var retryStream = file.GetStream()) retryStream.CopyTo(memoryStream);
                         photo = memoryStream.ToArray();
                         await Task.Delay(1000);
                     }
@@ -127,10 +127,10 @@ namespace DradeVo.App.ViewModel
 
                 
             }
+            file.Dispose();
 
             this.User.Foto = photo;
-            var stream = new System.IO.MemoryStream(photo);
-            Image = ImageSource.FromStream(() => { return stream; });
+            Image = ImageSource.FromStream(() => new System.IO.MemoryStream(photo));
         }
 
         public async Task PickPicture()
@@ -167,14 +167,14 @@ namespace DradeVo.App.ViewModel
             using (var memoryStream = new System.IO.MemoryStream())
             {
                 int waitCounter = 0;
-                file.GetStream().CopyTo(memoryStream);
+                using (var fileStream = file.GetStream()) fileStream.CopyTo(memoryStream);
                 photo = memoryStream.ToArray();
 
                 while (waitCounter < 10)
                 {
                     if (photo.Count() == 0)
                     {
-                        file.GetStream().CopyTo(memoryStream);
+                        using (var retryStream = file.GetStream()) retryStream.CopyTo(memoryStream);
                         photo = memoryStream.ToArray();
                         await Task.Delay(1000);
                     }
@@ -183,10 +183,10 @@ namespace DradeVo.App.ViewModel
 
                 
             }
+            file.Dispose();
 
             this.User.Foto = photo;
-            var stream = new System.IO.MemoryStream(photo);
-            Image = ImageSource.FromStream(() => { return stream; });
+            Image = ImageSource.FromStream(() => new System.IO.MemoryStream(photo));
         }
 
         public async Task Guardar()
