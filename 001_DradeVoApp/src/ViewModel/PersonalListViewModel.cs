@@ -80,7 +80,8 @@ namespace DradeVo.App.ViewModel
         public async Task Buscar()
         {
             IsLoading = true;
-            Personal = new ObservableCollection<RegistrosUser>();
+            var lista = new ObservableCollection<RegistrosUser>();
+            Personal = lista;
 
             PersonalModel personalModel = new PersonalModel();
             var result = await personalModel.GetAsync(40);
@@ -97,7 +98,7 @@ namespace DradeVo.App.ViewModel
                     {
                         if (r.IdCatEstatusPersonal != 3)
                         {
-                            Personal.Add(r);
+                            lista.Add(r);
                         }
                     }
                     SinPersonal = !Personal.Any();
