@@ -438,7 +438,7 @@ namespace DradeVo.App.ViewModel
                     IsVisible = false
                 };
 
-                PaseInvitado = new PantallasPrincipales()
+                PaseSecundario = new PantallasPrincipales()
                 {
                     IsVisible = false
                 };
@@ -489,6 +489,21 @@ namespace DradeVo.App.ViewModel
                 };
 
                 AutorizacionAcc = new PantallasPrincipales()
+                {
+                    IsVisible = false
+                };
+
+                Newsletter2 = new PantallasPrincipales()
+                {
+                    IsVisible = false
+                };
+
+                Asambleas = new PantallasPrincipales()
+                {
+                    IsVisible = false
+                };
+
+                Blog = new PantallasPrincipales()
                 {
                     IsVisible = false
                 };
