@@ -45,6 +45,7 @@ namespace DradeVo.App.ViewModel
                     }
                     else
                     {
+                        Restaurantes.Clear();
                         foreach (var o in result.Result)
                             Restaurantes.Add(o);
                     }
