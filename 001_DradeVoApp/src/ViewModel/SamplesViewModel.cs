@@ -30,10 +30,11 @@ namespace DradeVo.App.ViewModel
         }
         /// <summary>
         /// This private method and the event below hide the base class's. Calls written without
-        /// "base." come here and raise only this class's own PropertyChanged event.
+        /// "base." come here and raise the base notification as well as this class's own PropertyChanged event.
         /// </summary>
         private void RaisePropertyChanged(string propertyName)
         {
+            base.RaisePropertyChanged(propertyName);
             if (PropertyChanged != null)
             {
                 PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
