@@ -45,6 +45,8 @@ namespace DradeVo.App.ViewModel
 
         long IdClasificacion;
 
+        private bool _buscando;
+
         public ServiciosViewModel(long idClasificacion)
         {
             IdClasificacion = idClasificacion;
@@ -61,6 +63,9 @@ namespace DradeVo.App.ViewModel
         /// </summary>
         public async Task Buscar()
         {
+            if (_buscando)
+                return;
+
             // Starting over drops earlier results and the known page count.
             if (Pagina == 0)
             {
@@ -70,6 +75,7 @@ namespace DradeVo.App.ViewModel
 
             if (Pagina < TotalPages || Pagina == 0)
             {
+                _buscando = true;
                 IsLoading = true;
 
                 //Efectuar la busqueda
@@ -90,12 +96,13 @@ namespace DradeVo.App.ViewModel
                         TotalPages = result.TotalPages;
                         // Advances only after a successful page, so after an error the next call
                         // asks for the same page again. The advance happens on the main-thread
-                        // callback, so a call made before it runs repeats the page as well.
+                        // callback, so a call made before it runs is skipped.
                         Pagina = Pagina + 1;
 
                     } //else result.Error
 
                     IsLoading = false;
+                    _buscando = false;
                 });
 
             } //if ( Pagina < TotalPages || Pagina == 0)
