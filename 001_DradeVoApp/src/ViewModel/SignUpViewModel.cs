@@ -132,10 +132,11 @@ namespace DradeVo.App.ViewModel
                 return;
 
             byte[] data;
+            using (file)
             using (var m = new MemoryStream())
             {
                 int i = 0;
-                file.GetStream().CopyTo(m);
+                using (var s = file.GetStream()) s.CopyTo(m);
                 data = m.ToArray();
                 // Up to 10 passes. Each pass that still finds no bytes copies the stream again and
                 // waits 1 s, so an empty photo can delay this by about 10 s. Copies go into the
@@ -144,7 +145,7 @@ namespace DradeVo.App.ViewModel
                 {
                     if (data.Count() == 0)
                     {
-                        file.GetStream().CopyTo(m);
+                        using (var s = file.GetStream()) s.CopyTo(m);
                         data = m.ToArray();
                         await Task.Delay(1000);
                     }
@@ -155,8 +156,7 @@ namespace DradeVo.App.ViewModel
             // The raw bytes go out with the sign-up. The preview reads its own stream over the
             // same bytes.
             User.Foto = data;
-            var stream = new MemoryStream(data);
-            Image = ImageSource.FromStream(() => stream);
+            Image = ImageSource.FromStream(() => new MemoryStream(data));
             CheckPicture = true;
         }
 
@@ -194,16 +194,17 @@ namespace DradeVo.App.ViewModel
                 return;
 
             byte[] data;
+            using (file)
             using (var m = new MemoryStream())
             {
                 int i = 0;
-                file.GetStream().CopyTo(m);
+                using (var s = file.GetStream()) s.CopyTo(m);
                 data = m.ToArray();
                 while (i < 10)
                 {
                     if (data.Count() == 0)
                     {
-                        file.GetStream().CopyTo(m);
+                        using (var s = file.GetStream()) s.CopyTo(m);
                         data = m.ToArray();
                         await Task.Delay(1000);
                     }
@@ -212,8 +213,7 @@ namespace DradeVo.App.ViewModel
             }
 
             User.Foto = data;
-            var stream = new MemoryStream(data);
-            Image = ImageSource.FromStream(() => stream);
+            Image = ImageSource.FromStream(() => new MemoryStream(data));
             CheckPicture = true;
         }
 
@@ -300,7 +300,6 @@ namespace DradeVo.App.ViewModel
 
             if ( resultAccion.Result.Codigo == 1 )
             {
-                IsLoading = false;
                 User.Nip = "";
 
 				var model = new SignUpModel();
