@@ -41,7 +41,8 @@ namespace DradeVo.App.ViewModel
 
         public async Task Buscar()
         {
-            Cuentas = new ObservableCollection<SoftRestaurantCuenta>();
+            var cuentas = new ObservableCollection<SoftRestaurantCuenta>();
+            Cuentas = cuentas;
             IsLoading = true;
             var model = new SoftRestaurantCuentasModel();
             var result = await model.GetAsync();
@@ -58,7 +59,7 @@ namespace DradeVo.App.ViewModel
                     SinCuentas = result.Result.Count == 0;
                     foreach(var cuenta in result.Result)
                     {
-                        Cuentas.Add(cuenta);
+                        cuentas.Add(cuenta);
                     }
                 }
                 IsLoading = false;
@@ -99,7 +100,7 @@ namespace DradeVo.App.ViewModel
                 else
                 {
                     await App.Current.MainPage.DisplayAlert(resmgr.GetString("Correcto", ci), resmgr.GetString("CuentaEnviadaCorrectamente", ci), "Ok");
-                    Buscar();
+                    await Buscar();
 
 
                 }
