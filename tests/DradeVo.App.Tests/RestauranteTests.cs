@@ -217,6 +217,24 @@ namespace DradeVo.App.Tests
             Assert.Contains(": 3 items", s.Page);
         }
 
+        // Of one group's options only the last chosen stays, by its button or by its row.
+        [Fact]
+        public void OnlyTheLastTortillaChosenStays()
+        {
+            using var s = new AppSession();
+            OpenTacos(s);
+            s.Host.Tap("Maíz");
+            s.Host.Tap("Harina");
+            s.Host.TapListItem(null, 1);   // Maíz
+            s.Host.TapListItem(null, 2);   // Harina
+            s.Host.Tap("Guacamole extra");
+            s.Host.Tap("al carrito");
+            s.Host.Answer("Sí");
+
+            Assert.Contains("| Harina, Guacamole extra", s.Page);
+            Assert.DoesNotContain("Maíz", s.Page);
+        }
+
         // J50: a required side dish must be chosen before the dish goes into the cart.
         [Fact]
         public void DishWithoutRequiredSideShowsTheAlert()

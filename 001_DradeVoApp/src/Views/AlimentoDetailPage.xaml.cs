@@ -44,7 +44,7 @@ namespace DradeVo.App.Views {
 				if(complemento.FaseLista == 2 || complemento.FaseLista == 0) {
 					if(complemento.IdTipo == 1) {
 						complemento.Selected = !complemento.Selected;
-						foreach(var complementos in _vm.Complementos.FirstOrDefault(x=>x.IdComplemento==complemento.IdComplemento).Where(x=>x.IdComplemento!=complemento.IdComplemento)) {
+						foreach(var complementos in _vm.Complementos.FirstOrDefault(x=>x.IdComplemento==complemento.IdComplemento).Where(x=>!ReferenceEquals(x, complemento))) {
 							complementos.Selected = false;
 						}
 					}
@@ -58,7 +58,7 @@ namespace DradeVo.App.Views {
 			var complemento = sender as Complementos;
 			if(complemento != null) {
 				if(complemento.IdTipo == 1) { 
-					foreach ( var OtroComplemento in _vm.Complementos.FirstOrDefault(x => x.IdComplemento == complemento.IdComplemento).ToList().Where(x => x.IdComplemento != complemento.IdComplemento)) {
+					foreach ( var OtroComplemento in _vm.Complementos.FirstOrDefault(x => x.IdComplemento == complemento.IdComplemento).ToList().Where(x => !ReferenceEquals(x, complemento))) {
 						OtroComplemento.Selected = false;
 					}
 				}
