@@ -118,11 +118,11 @@ namespace DradeVo.App.Views
             switch (Device.OS)
             {
                 case TargetPlatform.Android:
-                    Device.OpenUri(new System.Uri($"http://maps.google.com/?daddr={lat},{lon}"));
+                    Device.OpenUri(new System.Uri($"http://maps.google.com/?daddr={lat?.ToString(CultureInfo.InvariantCulture)},{lon?.ToString(CultureInfo.InvariantCulture)}"));
                     break;
                 
                 case TargetPlatform.iOS:
-                    Device.OpenUri(new System.Uri($"http://maps.apple.com/?daddr={lat},{lon}"));
+                    Device.OpenUri(new System.Uri($"http://maps.apple.com/?daddr={lat?.ToString(CultureInfo.InvariantCulture)},{lon?.ToString(CultureInfo.InvariantCulture)}"));
                     break;
                 
             }
