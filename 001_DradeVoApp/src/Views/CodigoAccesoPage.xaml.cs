@@ -39,8 +39,8 @@ namespace DradeVo.App.Views
                 DisplayAlert(pr.GetString("CódigoAcceso", cult), pr.GetString("ElCódigoDeAccesoHaCaducado", cult), pr.GetString("Aceptar", cult));
                 Navigation.PopAsync();
             }
-            // Unlike Close, this ignores Active and pops even after the page has gone.
-            if (e.PropertyName == "CloseError")
+            // Like Close, this skips the pop once the page has gone.
+            if (e.PropertyName == "CloseError" && vm.Active)
             {
                 Navigation.PopAsync();
             }
