@@ -40,7 +40,7 @@ namespace DradeVo.App.Views.Common
         DateTime? maxFecha = null;
         int SelectedYear;
         Grid gridCalander;
-        private static int SelectedMonthInt = 0;
+        private int SelectedMonthInt = 0;
 
         #endregion
 
@@ -449,7 +449,7 @@ namespace DradeVo.App.Views.Common
 
         private void GradientButton_OnClicked(object sender, EventArgs e)
         {
-            var year = Anios[PickerAnio.SelectedIndex];
+            var year = PickerAnio.SelectedIndex >= 0 ? Anios[PickerAnio.SelectedIndex] : SelectedYear;
             var month = PickerMes.SelectedIndex + 1;
             if (month != SelectedMonthInt || year != SelectedYear)
             {
