@@ -63,7 +63,9 @@ namespace DradeVo.App.Views
             if (apiResult.Error)
             {
                 await DisplayAlert("Error", apiResult.ErrorDescription, "OK");
+                SwitchEstado.Toggled -= SwitchEstado_OnToggled;
                 SwitchEstado.IsToggled = !notificacionesTitular;
+                SwitchEstado.Toggled += SwitchEstado_OnToggled;
             }
             else
             {
