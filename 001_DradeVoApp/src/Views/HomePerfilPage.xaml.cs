@@ -175,7 +175,7 @@ namespace DradeVo.App.Views
                     resmgr = new ResourceManager("DradeVo.App.Resources.AppResources", typeof(TranslateExtension).GetTypeInfo().Assembly);
                     var ci = CrossMultilingual.Current.CurrentCultureInfo;
 
-                    if (await DisplayAlert(resmgr.GetString("CambiarResidencial", ci), resmgr.GetString("ConfirmacionCambiarZona", ci) + " " + zona.Nombre + "?", resmgr.GetString("Si"), resmgr.GetString("No")))
+                    if (await DisplayAlert(resmgr.GetString("CambiarResidencial", ci), resmgr.GetString("ConfirmacionCambiarZona", ci) + " " + zona.Nombre + "?", resmgr.GetString("Si", ci), resmgr.GetString("No", ci)))
                     {
                         _vm.LoginCambioSesion(zona.IdZona);
                     }
