@@ -68,6 +68,21 @@ namespace DradeVo.App.Tests
             Assert.Contains("Key: PageToOpen Value: nada", alert.Message);
         }
 
+        // After a logout from the side menu and a new login, a notification alerts once.
+        [Fact]
+        public void PushAfterLoggingInAgainAlertsOnce()
+        {
+            using var s = new AppSession();
+            s.Login();
+            s.Host.OpenMenu();
+            s.Host.TapListItem("sampleListView", 4);
+            s.Host.Answer(s.Host.Dialog.Accept);
+            s.Login();
+            s.Host.PushReceived(Push("solicitud"));
+
+            Assert.Single(s.Host.Dialogs, d => d.Title == "Aviso");
+        }
+
         // J49: each notification opens what TabPage routes it to, whether it arrives, is picked or starts the app.
         [Theory]
         [InlineData("arrives", "solicitud", null, typeof(CuentasAsociadasListPage))]

@@ -20,6 +20,7 @@ namespace DradeVo.App.Views.Navigation
     public partial class TabPage : BottomBarPage
     {
         public event EventHandler CerrarSesion;
+        static TabPage _actual;
 
         public TabPage()
         {
@@ -33,33 +34,35 @@ namespace DradeVo.App.Views.Navigation
 
             // Logout from the profile tab is relayed through this page's own CerrarSesion event.
             TabPefil.CerrarSesion += TabPefilOnCerrarSesion;
+            _actual?.Desuscribir();
+            _actual = this;
 
-            // Every handler subscribes with Application.Current as source, so only messages sent
+            // Every handler subscribes with this page as subscriber, so only messages sent
             // by the App instance under these exact names arrive. HubNotification also alerts on
             // requests and refreshes open chats. NotificacionSeleccionada opens screens without an
             // alert. OpenFromNotificationBar rebuilds full stacks for incidents and chats.
-            Xamarin.Forms.MessagingCenter.Subscribe<App, Notificaciones>(Xamarin.Forms.Application.Current, "HubNotification", async (sender, notificacion) =>
+            Xamarin.Forms.MessagingCenter.Subscribe<App, Notificaciones>(this, "HubNotification", async (sender, notificacion) =>
             {
 
                 OpenFromNotification(notificacion);
 
             });
 
-            Xamarin.Forms.MessagingCenter.Subscribe<App, Notificaciones>(Xamarin.Forms.Application.Current, "NotificacionSeleccionada", async (sender, notificacion) =>
+            Xamarin.Forms.MessagingCenter.Subscribe<App, Notificaciones>(this, "NotificacionSeleccionada", async (sender, notificacion) =>
             {
 
                 OpenNotificacionSeleccionada(notificacion);
 
             });
 
-            Xamarin.Forms.MessagingCenter.Subscribe<App, Notificaciones>(Xamarin.Forms.Application.Current, "OpenFromNotificationBar", async (sender, notificacion) =>
+            Xamarin.Forms.MessagingCenter.Subscribe<App, Notificaciones>(this, "OpenFromNotificationBar", async (sender, notificacion) =>
             {
 
                 OpenFromNotificacionBar(notificacion);
 
             });
 
-            Xamarin.Forms.MessagingCenter.Subscribe<App>(Xamarin.Forms.Application.Current, "OpenCarrito", async (sender) =>
+            Xamarin.Forms.MessagingCenter.Subscribe<App>(this, "OpenCarrito", async (sender) =>
             {
 
                 OpenCarrito();
@@ -134,7 +137,16 @@ namespace DradeVo.App.Views.Navigation
 
         private void TabPefilOnCerrarSesion(object sender, EventArgs eventArgs)
         {
+            Desuscribir();
             OnCerrarSesion();
+        }
+
+        private void Desuscribir()
+        {
+            Xamarin.Forms.MessagingCenter.Unsubscribe<App, Notificaciones>(this, "HubNotification");
+            Xamarin.Forms.MessagingCenter.Unsubscribe<App, Notificaciones>(this, "NotificacionSeleccionada");
+            Xamarin.Forms.MessagingCenter.Unsubscribe<App, Notificaciones>(this, "OpenFromNotificationBar");
+            Xamarin.Forms.MessagingCenter.Unsubscribe<App>(this, "OpenCarrito");
         }
 
         private async Task CheckZonas()
@@ -383,8 +395,10 @@ namespace DradeVo.App.Views.Navigation
 
         private async void OpenComunicado(long idNotificacion)
         {
-            OpenComunicados();
-            Navigation.PushAsync(new ComunicadoPage(idNotificacion));
+            await Navigation.PopToRootAsync();
+            await (TabComunicados.BindingContext as ComunicadosViewModel).Buscar();
+            SelectedItem = TabComunicados;
+            await Navigation.PushAsync(new ComunicadoPage(idNotificacion));
         }
 
     }
