@@ -197,6 +197,23 @@ namespace DradeVo.App.Tests
             Assert.Empty(s.Host.Errors);
         }
 
+        // An area chosen in one zone is dropped when the zone changes.
+        [Fact]
+        public void ChangingTheZoneDropsTheChosenArea()
+        {
+            using var s = new AppSession();
+            s.Login();
+            s.Host.Tap("GridReservaciones");
+            s.Host.Tap("NUEVA RESERVACIÓN");
+            s.Host.Choose("ZonasPicker", "Casa Club");
+            s.Host.Choose("AreasPicker", "Salón de eventos");
+            s.Host.Choose("ZonasPicker", "Privada Olivo");
+            s.Host.Tap("SELECCIONAR");
+
+            Assert.Equal("Debe seleccionar un área.", s.Host.Dialog.Message);
+            Assert.IsType<NuevoEventoPage>(s.Host.CurrentPage);
+        }
+
         // J25: my reservation is listed (also on EventosPage when pushed), opens and is cancelled.
         [Fact]
         public void ResidentCancelsHisReservation()

@@ -339,6 +339,13 @@ namespace DradeVo.App.Views
             ResourceManager resourceManager = CreateResourceManager();
             CultureInfo ci = CrossMultilingual.Current.CurrentCultureInfo;
 
+            if (AreasPicker.SelectedIndex < 0 || AreasPicker.SelectedIndex >= _vm.Areas.Count)
+            {
+                Reserva.Items.Clear();
+                _vm.Area = null;
+                return;
+            }
+
             for (int i = 0; i < _vm.Areas.Count; i++)
             {
                 if (AreasPicker.SelectedIndex == i)
