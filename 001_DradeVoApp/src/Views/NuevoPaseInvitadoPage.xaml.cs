@@ -141,7 +141,7 @@ namespace DradeVo.App.Views {
                 VerticalOptions = LayoutOptions.CenterAndExpand
             };
             Grid.SetRow(formGrid, 1);
-            for (int i = 0; i < 11; i++) {
+            for (int i = 0; i < 12; i++) {
                 formGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
             }
 
@@ -330,7 +330,7 @@ namespace DradeVo.App.Views {
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 VerticalOptions = LayoutOptions.End
             };
-            Grid.SetRow(guardarButton, 9);
+            Grid.SetRow(guardarButton, 10);
             guardarButton.SetBinding(GradientButton.CommandProperty, "GuardarPaseCommand");
             formGrid.Children.Add(guardarButton);
 
@@ -340,7 +340,7 @@ namespace DradeVo.App.Views {
                 Margin = new Thickness(0, 10, 0, 0)
             };
             camposRequeridosLabel.SetDynamicResource(Label.TextColorProperty, "BorderTextColor");
-            Grid.SetRow(camposRequeridosLabel, 10);
+            Grid.SetRow(camposRequeridosLabel, 11);
             formGrid.Children.Add(camposRequeridosLabel);
 
             contentGrid.Children.Add(formGrid);
