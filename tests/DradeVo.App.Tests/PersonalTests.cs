@@ -163,6 +163,21 @@ namespace DradeVo.App.Tests
             Assert.Equal(150, (int)pase["IdTipoPaseInvitadoo"]);
         }
 
+        // The staff pass's start date may move three weeks ahead and back to today.
+        [Fact]
+        public void StaffPassStartDateMovesBothWays()
+        {
+            using var s = new AppSession();
+            s.Login();
+            s.Host.Tap("GridPersonal");
+            s.Host.TapListItem(null, 0);
+            s.Host.Tap("Pase de invitado");
+            s.Host.SetDate("DpFecha", DateTime.Today.AddDays(21));
+            s.Host.SetDate("DpFecha", DateTime.Today);
+
+            Assert.Empty(s.Host.Errors);
+        }
+
         // J31: a pet is added with its photo and vaccines, edited and deleted.
         [Fact]
         public void ResidentAddsEditsAndDeletesAPet()

@@ -205,8 +205,16 @@ namespace DradeVo.App.Views
 
                 var di = picker.Date;
                 var df = di.AddDays(10);
-                DpFechaFin.MaximumDate = df;
-                DpFechaFin.MinimumDate = di;
+                if (di < DpFechaFin.MinimumDate)
+                {
+                    DpFechaFin.MinimumDate = di;
+                    DpFechaFin.MaximumDate = df;
+                }
+                else
+                {
+                    DpFechaFin.MaximumDate = df;
+                    DpFechaFin.MinimumDate = di;
+                }
                 if (Settings.IdModalidadDuracionPasesInvitado == (int) Configuracion.Indefinida)
                 {
                     _vm.PaseInvitado.FechaFin = di;
