@@ -213,10 +213,10 @@ namespace DradeVo.App.Views
             if(Settings.IdTipo == 28)
             {
                 var paginaIncidentes = new SugerenciaPage();
-                if (!Navigation.NavigationStack.Any(x => x.GetType() == typeof(NuevoIncidenteSeguridadPage)))
+                if (!Navigation.NavigationStack.Any(x => x.GetType() == typeof(SugerenciaPage)))
                 {
 
-                    if (!Navigation.ModalStack.Any(x => x.GetType() == typeof(NuevoIncidenteSeguridadPage)))
+                    if (!Navigation.ModalStack.Any(x => x.GetType() == typeof(SugerenciaPage)))
                     {
                         await Navigation.PushAsync(paginaIncidentes);
                     }
@@ -225,10 +225,10 @@ namespace DradeVo.App.Views
             else
             {
                 var paginaIncidentes = new SugerenciaPage();
-                if (!Navigation.NavigationStack.Any(x => x.GetType() == typeof(NuevoIncidentePage)))
+                if (!Navigation.NavigationStack.Any(x => x.GetType() == typeof(SugerenciaPage)))
                 {
 
-                    if (!Navigation.ModalStack.Any(x => x.GetType() == typeof(NuevoIncidentePage)))
+                    if (!Navigation.ModalStack.Any(x => x.GetType() == typeof(SugerenciaPage)))
                     {
                         await Navigation.PushAsync(paginaIncidentes);
                     }
