@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 using DradeVo.App.Helpers;
 using DradeVo.App.Models;
@@ -26,13 +27,14 @@ namespace DradeVo.App.Views
             // Tap handlers read _vm.Servicio when tapped, so they use the current service.
             _vm = viewModel;
             BindingContext = _vm;
-            // The label text must be an absolute URI, because new Uri throws on null or relative
-            // text.
+            // The label text is opened only when it is an absolute URI; null or relative text is
+            // ignored.
             LblPaginaWeb.GestureRecognizers.Add(
             new TapGestureRecognizer(async (view) =>
             {
                 // Lógica: abrir la página web
-                Device.OpenUri(new Uri(LblPaginaWeb.Text));
+                if (Uri.TryCreate(LblPaginaWeb.Text, UriKind.Absolute, out var uri))
+                    Device.OpenUri(uri);
             }));
 
             Tel1.GestureRecognizers.Add(new TapGestureRecognizer((t =>
@@ -62,12 +64,12 @@ namespace DradeVo.App.Views
                     // daddr carries the destination as "lat,lon".
                     Device.OpenUri(
                       new Uri(
-                        $"http://maps.apple.com/?daddr={lat},{lon}"));
+                        $"http://maps.apple.com/?daddr={lat?.ToString(CultureInfo.InvariantCulture)},{lon?.ToString(CultureInfo.InvariantCulture)}"));
                     break;
                 case TargetPlatform.Android:
                     Device.OpenUri(
                         new Uri(
-                       $"http://maps.google.com/?daddr={lat},{lon}"));
+                       $"http://maps.google.com/?daddr={lat?.ToString(CultureInfo.InvariantCulture)},{lon?.ToString(CultureInfo.InvariantCulture)}"));
                     break;
             }
         }
