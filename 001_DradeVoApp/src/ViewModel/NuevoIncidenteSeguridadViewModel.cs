@@ -390,24 +390,24 @@ namespace DradeVo.App.ViewModel
             };
 
             byte[] image;
+            using (file)
             using (MemoryStream memory = new MemoryStream())
             {
                 int count = 0;
-                file.GetStream().CopyTo(memory);
+                using (var s = file.GetStream()) s.CopyTo(memory);
                 image = memory.ToArray();
                 while (count < 10)
                 {
                     if (image.Count() == 0)
                     {
-                        file.GetStream().CopyTo(memory);
+                        using (var s = file.GetStream()) s.CopyTo(memory);
                         image = memory.ToArray();
                         await Task.Delay(1000);
                     }
                     count++;
                 }
             }
-            Stream stream = new MemoryStream(image);
-            ImageSource photo = ImageSource.FromStream(() => stream);
+            ImageSource photo = ImageSource.FromStream(() => new MemoryStream(image));
             switch (foto)
             {
                 case 0:
@@ -477,24 +477,24 @@ namespace DradeVo.App.ViewModel
             };
 
             byte[] image;
+            using (file)
             using (MemoryStream memory = new MemoryStream())
             {
                 int count = 0;
-                file.GetStream().CopyTo(memory);
+                using (var s = file.GetStream()) s.CopyTo(memory);
                 image = memory.ToArray();
                 while (count < 10)
                 {
                     if (image.Count() == 0)
                     {
-                        file.GetStream().CopyTo(memory);
+                        using (var s = file.GetStream()) s.CopyTo(memory);
                         image = memory.ToArray();
                         await Task.Delay(1000);
                     }
                     count++;
                 }
             }
-            Stream stream = new MemoryStream(image);
-            ImageSource photo = ImageSource.FromStream(() => stream);
+            ImageSource photo = ImageSource.FromStream(() => new MemoryStream(image));
             switch (foto)
             {
                 case 0:

@@ -270,7 +270,7 @@ namespace DradeVo.App.ViewModel
 
             if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
             {
-                await Application.Current.MainPage.DisplayAlert("Error", resmgr.GetString("NoSeEncontroUnaCámaraDisponible"), "OK");
+                await Application.Current.MainPage.DisplayAlert("Error", resmgr.GetString("NoSeEncontroUnaCámaraDisponible", ci), "OK");
                 return;
             }
             var permisos = new Permisos();
@@ -291,16 +291,17 @@ namespace DradeVo.App.ViewModel
                 return;
             }
             byte[] arreglo;
+            using (file)
             using (var ms = new MemoryStream())
             {
                 int count = 0;
-                file.GetStream().CopyTo(ms);
+                using (var s = file.GetStream()) s.CopyTo(ms);
                 arreglo = ms.ToArray();
                 while (count < 10)
                 {
                     if (arreglo.Count() == 0)
                     {
-                        file.GetStream().CopyTo(ms);
+                        using (var s = file.GetStream()) s.CopyTo(ms);
                         arreglo = ms.ToArray();
                         await Task.Delay(1000);
                     }
@@ -308,8 +309,7 @@ namespace DradeVo.App.ViewModel
                 }
             }
             Incidente.FotoBytes = arreglo;
-            MemoryStream memStream = new MemoryStream(arreglo);
-            Image = ImageSource.FromStream(() => memStream);
+            Image = ImageSource.FromStream(() => new MemoryStream(arreglo));
             HasTdoFotos = true;
             CurrentFoto = 1;
         }
@@ -342,16 +342,17 @@ namespace DradeVo.App.ViewModel
                 return;
             }
             byte[] arreglo;
+            using (file)
             using (var ms = new MemoryStream())
             {
                 int count = 0;
-                file.GetStream().CopyTo(ms);
+                using (var s = file.GetStream()) s.CopyTo(ms);
                 arreglo = ms.ToArray();
                 while (count < 10)
                 {
                     if (arreglo.Count() == 0)
                     {
-                        file.GetStream().CopyTo(ms);
+                        using (var s = file.GetStream()) s.CopyTo(ms);
                         arreglo = ms.ToArray();
                         await Task.Delay(1000);
                     }
@@ -359,8 +360,7 @@ namespace DradeVo.App.ViewModel
                 }
             }
             Incidente.FotoBytes = arreglo;
-            MemoryStream memStream = new MemoryStream(arreglo);
-            Image = ImageSource.FromStream(() => memStream);
+            Image = ImageSource.FromStream(() => new MemoryStream(arreglo));
             HasTdoFotos = true;
             CurrentFoto = 1;
         }
@@ -393,24 +393,24 @@ namespace DradeVo.App.ViewModel
                 return;
             }
             byte[] arreglo;
+            using (file)
             using (var ms = new MemoryStream())
             {
                 int count = 0;
-                file.GetStream().CopyTo(ms);
+                using (var s = file.GetStream()) s.CopyTo(ms);
                 arreglo = ms.ToArray();
                 while (count < 10)
                 {
                     if (arreglo.Count() == 0)
                     {
-                        file.GetStream().CopyTo(ms);
+                        using (var s = file.GetStream()) s.CopyTo(ms);
                         arreglo = ms.ToArray();
                         await Task.Delay(1000);
                     }
                     count++;
                 }
             }
-            MemoryStream memStream = new MemoryStream(arreglo);
-            var image = ImageSource.FromStream(() => memStream);
+            var image = ImageSource.FromStream(() => new MemoryStream(arreglo));
             switch (foto)
             {
                 case 1:
@@ -472,24 +472,24 @@ namespace DradeVo.App.ViewModel
                 return;
             }
             byte[] arreglo;
+            using (file)
             using (var ms = new MemoryStream())
             {
                 int count = 0;
-                file.GetStream().CopyTo(ms);
+                using (var s = file.GetStream()) s.CopyTo(ms);
                 arreglo = ms.ToArray();
                 while (count < 10)
                 {
                     if (arreglo.Count() == 0)
                     {
-                        file.GetStream().CopyTo(ms);
+                        using (var s = file.GetStream()) s.CopyTo(ms);
                         arreglo = ms.ToArray();
                         await Task.Delay(1000);
                     }
                     count++;
                 }
             }
-            MemoryStream memStream = new MemoryStream(arreglo);
-            var image = ImageSource.FromStream(() => memStream);
+            var image = ImageSource.FromStream(() => new MemoryStream(arreglo));
             switch (foto)
             {
                 case 1:

@@ -315,17 +315,18 @@ namespace DradeVo.App.ViewModel
 
             byte[] bytesArray;
 
+            using (file)
             using (var memoryStream = new MemoryStream())
             {
                 int intentos = 0;
-                file.GetStream().CopyTo(memoryStream);
+                using (var s = file.GetStream()) s.CopyTo(memoryStream);
                 bytesArray = memoryStream.ToArray();
 
                 while (intentos < 10)
                 {
                     if (bytesArray.Count() == 0)
                     {
-                        file.GetStream().CopyTo(memoryStream);
+                        using (var s = file.GetStream()) s.CopyTo(memoryStream);
                         bytesArray = memoryStream.ToArray();
                         await Task.Delay(1000);
                     }
@@ -333,11 +334,9 @@ namespace DradeVo.App.ViewModel
                 }
             }
 
-            Stream stream = new MemoryStream(bytesArray);
-
             ImageSource imageSource = ImageSource.FromStream(() =>
             {
-                return stream;
+                return new MemoryStream(bytesArray);
             });
 
             switch (numeroImagen)
@@ -392,17 +391,18 @@ namespace DradeVo.App.ViewModel
 
             byte[] bytesArray;
 
+            using (file)
             using (var memoryStream = new MemoryStream())
             {
                 int intentos = 0;
-                file.GetStream().CopyTo(memoryStream);
+                using (var s = file.GetStream()) s.CopyTo(memoryStream);
                 bytesArray = memoryStream.ToArray();
 
                 while (intentos < 10)
                 {
                     if (bytesArray.Count() == 0)
                     {
-                        file.GetStream().CopyTo(memoryStream);
+                        using (var s = file.GetStream()) s.CopyTo(memoryStream);
                         bytesArray = memoryStream.ToArray();
                         await Task.Delay(1000);
                     }
@@ -410,11 +410,9 @@ namespace DradeVo.App.ViewModel
                 }
             }
 
-            Stream stream = new MemoryStream(bytesArray);
-
             ImageSource imageSource = ImageSource.FromStream(() =>
             {
-                return stream;
+                return new MemoryStream(bytesArray);
             });
 
             switch (numeroImagen)
@@ -515,7 +513,7 @@ namespace DradeVo.App.ViewModel
 
             if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
             {
-                await Application.Current.MainPage.DisplayAlert("Error", resmgr.GetString("NoSeEncontroUnaCámaraDisponible"), "OK");
+                await Application.Current.MainPage.DisplayAlert("Error", resmgr.GetString("NoSeEncontroUnaCámaraDisponible", ci), "OK");
                 return;
             }
 
@@ -536,17 +534,18 @@ namespace DradeVo.App.ViewModel
 
             byte[] bytesArray;
 
+            using (file)
             using (var memoryStream = new MemoryStream())
             {
                 int intentos = 0;
-                file.GetStream().CopyTo(memoryStream);
+                using (var s = file.GetStream()) s.CopyTo(memoryStream);
                 bytesArray = memoryStream.ToArray();
 
                 while (intentos < 10)
                 {
                     if (bytesArray.Count() == 0)
                     {
-                        file.GetStream().CopyTo(memoryStream);
+                        using (var s = file.GetStream()) s.CopyTo(memoryStream);
                         bytesArray = memoryStream.ToArray();
                         await Task.Delay(1000);
                     }
@@ -557,11 +556,9 @@ namespace DradeVo.App.ViewModel
 
             FotoBytes = bytesArray;
 
-            Stream stream = new MemoryStream(bytesArray);
-
             ImageSource imageSource = ImageSource.FromStream(() =>
             {
-                return stream;
+                return new MemoryStream(bytesArray);
             });
             Image = imageSource;
         }
@@ -594,17 +591,18 @@ namespace DradeVo.App.ViewModel
 
             byte[] bytesArray;
 
+            using (file)
             using (var memoryStream = new MemoryStream())
             {
                 int intentos = 0;
-                file.GetStream().CopyTo(memoryStream);
+                using (var s = file.GetStream()) s.CopyTo(memoryStream);
                 bytesArray = memoryStream.ToArray();
 
                 while (intentos < 10)
                 {
                     if (bytesArray.Count() == 0)
                     {
-                        file.GetStream().CopyTo(memoryStream);
+                        using (var s = file.GetStream()) s.CopyTo(memoryStream);
                         bytesArray = memoryStream.ToArray();
                         await Task.Delay(1000);
                     }
@@ -614,11 +612,9 @@ namespace DradeVo.App.ViewModel
 
             FotoBytes = bytesArray;
 
-            Stream stream = new MemoryStream(bytesArray);
-
             ImageSource imageSource = ImageSource.FromStream(() =>
             {
-                return stream;
+                return new MemoryStream(bytesArray);
             });
 
             Image = imageSource;
