@@ -35,7 +35,7 @@ namespace DradeVo.App
 		/// Two-way binding, with a null default.
 		/// </summary>
 		public static readonly BindableProperty CommandProperty =
-			BindableProperty.Create<RoundedButton, ICommand>(p => p.Command, null, BindingMode.TwoWay);
+			BindableProperty.Create<FontAwesomeIcon, ICommand>(p => p.Command, null, BindingMode.TwoWay);
 
 		/// <summary>
 		/// Gets or sets the command associated with this Bindable Property
@@ -57,7 +57,7 @@ namespace DradeVo.App
 		/// Attach this parameter to the Command bindable property if any
 		/// </summary>
 		public static readonly BindableProperty CommandParameterProperty =
-			BindableProperty.Create<RoundedButton, object>(p => p.CommandParameter, null, BindingMode.TwoWay);
+			BindableProperty.Create<FontAwesomeIcon, object>(p => p.CommandParameter, null, BindingMode.TwoWay);
 
 		/// <summary>
 		/// Gets or sets the command parameter.
