@@ -133,7 +133,7 @@ namespace DradeVo.App.ViewModel
             SamplesGroupedByCategory = SamplesDefinition.SamplesGroupedByCategory;
 
             // Rebuilds all three section lists each time "Notificaciones" is sent.
-            MessagingCenter.Subscribe<App>(Xamarin.Forms.Application.Current as App, "Notificaciones", (variable) =>
+            MessagingCenter.Subscribe<App>(this, "Notificaciones", (variable) =>
             {
                 SamplesCategories = new List<SampleCategory>(SamplesDefinition.SamplesCategories.Values);
                 SamplesDefinition._allSamples = null;
