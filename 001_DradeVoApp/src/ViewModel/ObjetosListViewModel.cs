@@ -49,7 +49,8 @@ namespace DradeVo.App.ViewModel
         {
             IsLoading = true;
 
-            Objetos = new ObservableCollection<RegistrosUser>();
+            var lista = new ObservableCollection<RegistrosUser>();
+            Objetos = lista;
 
             _objetosModel = new ObjetosModel();
             var result = await _objetosModel.GetAsync(42);
@@ -64,7 +65,7 @@ namespace DradeVo.App.ViewModel
                     SinObjetos = !result.Result.Any();
                     foreach (var r in result.Result)
                     {
-                        Objetos.Add(r);
+                        lista.Add(r);
                     }
                 }
 
