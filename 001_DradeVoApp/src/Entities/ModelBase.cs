@@ -87,6 +87,10 @@ namespace DradeVo.App.Entities
                 result.Error = true;
                 result.ErrorDescription = ex.ToString().Contains("ConnectFailure") || ex.ToString().Contains("NameResolutionFailure") ? Messages.ConnectFailure : ex.Message;
             }
+            finally
+            {
+                client.Dispose();
+            }
             return result;
         }
 

@@ -42,6 +42,10 @@ namespace DradeVo.App.Models
                 res.Error = true;
                 res.ErrorDescription = ex.ToString().Contains("ConnectFailure") || ex.ToString().Contains("NameResolutionFailure") ? Messages.ConnectFailure : ex.Message;
             }
+            finally
+            {
+                client.Dispose();
+            }
             return res;
         }
     }

@@ -73,6 +73,10 @@ namespace DradeVo.App.Models
                 res.Error = true;
                 res.ErrorDescription = ex.ToString().Contains("ConnectFailure") || ex.ToString().Contains("NameResolutionFailure") || ex is HttpRequestException ? Messages.ConnectFailure : ex.Message;
             }
+            finally
+            {
+                client.Dispose();
+            }
             return res;
         }
 
