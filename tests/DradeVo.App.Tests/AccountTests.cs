@@ -60,7 +60,7 @@ namespace DradeVo.App.Tests
             s.Host.Answer(s.Host.Dialog.Accept);
         }
 
-        // J02: membership number with code 1: the access code goes by mail and logs the new user in.
+        // Membership number with code 1: the access code goes by mail and logs the new user in.
         [Fact]
         public void SignUpMailsAnAccessCodeThatLogsIn()
         {
@@ -83,7 +83,7 @@ namespace DradeVo.App.Tests
             Assert.Equal("mario@demo.example", Settings.User);
         }
 
-        // J02 code 2 and J05's forced case: the PIN becomes the password, the user is in, and the
+        // Sign-up code 2 and the forced password change: the PIN becomes the password, the user is in, and the
         // change-password page opens with its alert.
         [Fact]
         public void SignUpWithPinLogsInAndAsksForANewPassword()
@@ -115,7 +115,7 @@ namespace DradeVo.App.Tests
             Assert.Equal("El número de acción no existe, verifícalo con la administración.", s.Host.Dialog.Message);
         }
 
-        // J03: WelcomeView's link; the mailed code logs in.
+        // WelcomeView's link; the mailed code logs in.
         [Fact]
         public void RecoveredAccessCodeLogsIn()
         {
@@ -148,7 +148,7 @@ namespace DradeVo.App.Tests
             Assert.Equal("El correo no está registrado.", s.Host.Dialog.Message);
         }
 
-        // J05 from the side menu: afterwards only the new password logs in.
+        // The password change from the side menu: afterwards only the new password logs in.
         [Fact]
         public void ChangedPasswordIsTheOnlyOneThatLogsIn()
         {
@@ -186,7 +186,7 @@ namespace DradeVo.App.Tests
             Assert.IsType<ChangePasswordPage>(s.Host.CurrentPage);
         }
 
-        // J06: the profile tab's carousel; RootPage rebuilds for the other residential.
+        // The profile tab's carousel; RootPage rebuilds for the other residential.
         [Fact]
         public void SwitchResidentialRebuildsTheAppForIt()
         {
@@ -207,7 +207,7 @@ namespace DradeVo.App.Tests
             Assert.Contains("Residencial Bosque Real | Actual", s.Page);
         }
 
-        // J06 rule: the root page of a session that was logged out is not rebuilt by the next session's switch.
+        // The root page of a session that was logged out is not rebuilt by the next session's switch.
         [Fact]
         public void SwitchResidentialLeavesALoggedOutRootPageAlone()
         {
@@ -224,7 +224,7 @@ namespace DradeVo.App.Tests
             Assert.Same(detalle, s.Host.Run(() => anterior.Detail));
         }
 
-        // J07: a user without zones lands on my zones after logging in and requests one.
+        // A user without zones lands on my zones after logging in and requests one.
         [Fact]
         public void RequestedZoneIsStoredAndListed()
         {
@@ -247,7 +247,7 @@ namespace DradeVo.App.Tests
             Assert.Contains("Privada Olivo | Solicitud pendiente", s.Page);
         }
 
-        // J08: only the demo account offers it; afterwards that login fails.
+        // Only the demo account offers it; afterwards that login fails.
         [Fact]
         public void DeletedAccountCannotLogInAgain()
         {
@@ -262,7 +262,7 @@ namespace DradeVo.App.Tests
             Assert.Equal("El usuario o la contraseña son incorrectos.", s.Host.Dialog.Message);
         }
 
-        // J09: name and photo are read back after a restart.
+        // Name and photo are read back after a restart.
         [Fact]
         public void PersonalDataIsReadBackAfterARestart()
         {
@@ -297,7 +297,7 @@ namespace DradeVo.App.Tests
             Assert.Equal("El nombre es obligatorio.", s.Host.Dialog.Message);
         }
 
-        // J10: the seeded request rejected, a linked account unlinked, the holder's switch kept.
+        // The seeded request rejected, a linked account unlinked, the holder's switch kept.
         [Fact]
         public void LinkedAccountsAreAnsweredUnlinkedAndTheSwitchIsKept()
         {
@@ -321,7 +321,7 @@ namespace DradeVo.App.Tests
             Assert.Contains("switch SwitchEstado: off", s.Page);
         }
 
-        // J11: one opens, an event's and a claim's open their pages, one is deleted.
+        // One opens, an event's and a claim's open their pages, one is deleted.
         [Fact]
         public void NotificationsOpenTheirPagesAndOneIsDeleted()
         {
@@ -355,7 +355,7 @@ namespace DradeVo.App.Tests
             Assert.DoesNotContain("Bienvenida", s.Page);
         }
 
-        // J12: the months, then this month's detail, ten at a time.
+        // The months, then this month's detail, ten at a time.
         [Fact]
         public void ConsumptionShowsTheMonthsThenAMonthPaged()
         {
@@ -378,7 +378,7 @@ namespace DradeVo.App.Tests
             Assert.Equal(70m + 55 + 95 + 180 + 250 + 300 + 55 + 40 + 60 + 95 + 55 + 3500, total);
         }
 
-        // J52: the pending request (pushed: nothing in the app opens it) is accepted.
+        // The pending request (pushed: nothing in the app opens it) is accepted.
         [Fact]
         public void PendingRequestIsAccepted()
         {
@@ -394,7 +394,7 @@ namespace DradeVo.App.Tests
             Assert.Contains("Andrea Hernández | nuevo.socio@demo.example | Desasociar", s.Page);
         }
 
-        // J53: the community picker (pushed before login), searched by name; the choice is kept.
+        // The community picker (pushed before login), searched by name; the choice is kept.
         [Fact]
         public void PickedCommunityIsKept()
         {

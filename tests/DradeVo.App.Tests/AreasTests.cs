@@ -12,13 +12,13 @@ using static DradeVo.App.Tests.IncidentesTests;
 
 namespace DradeVo.App.Tests
 {
-    /// <summary>Areas and reservations (J22–J26).</summary>
+    /// <summary>Areas and reservations.</summary>
     public class AreasTests
     {
         static System.Collections.Generic.IEnumerable<Element> Descendants(Element e) =>
             new[] { e }.Concat(((IElementController)e).LogicalChildren.SelectMany(Descendants));
 
-        // J22: the list shows parents with their children; an area's photo, hours, documents, menu and map.
+        // The list shows parents with their children; an area's photo, hours, documents, menu and map.
         [Fact]
         public void ResidentBrowsesAreas()
         {
@@ -55,7 +55,7 @@ namespace DradeVo.App.Tests
             Assert.Empty(s.Host.Errors);
         }
 
-        // J23: an area's slots for a day, with the reservation already made.
+        // An area's slots for a day, with the reservation already made.
         [Fact]
         public void AreaScheduleShowsTheDaysReservations()
         {
@@ -95,7 +95,7 @@ namespace DradeVo.App.Tests
             Assert.Contains("| No disponible | 10:30 p.\u00a0m. - 11:30 p.\u00a0m.", s.Page);
         }
 
-        // J24: reserve an hour slot of an area with a resource, observations and a photo; no slot or a skipped hour is refused.
+        // Reserve an hour slot of an area with a resource, observations and a photo; no slot or a skipped hour is refused.
         [Fact]
         public void ResidentReservesHourSlotsFromTheArea()
         {
@@ -148,7 +148,7 @@ namespace DradeVo.App.Tests
             }
         }
 
-        // J24: from my reservations, an area whose mode is 151 is reserved for a date range.
+        // From my reservations, an area whose mode is 151 is reserved for a date range.
         [Fact]
         public void ResidentReservesADateRangeFromHisReservations()
         {
@@ -183,7 +183,7 @@ namespace DradeVo.App.Tests
             }
         }
 
-        // J24 rule: saving before an area is chosen asks for one.
+        // Saving before an area is chosen asks for one.
         [Fact]
         public void ReservationWithoutAnAreaAsksForOne()
         {
@@ -214,7 +214,7 @@ namespace DradeVo.App.Tests
             Assert.IsType<NuevoEventoPage>(s.Host.CurrentPage);
         }
 
-        // J25: my reservation is listed (also on EventosPage when pushed), opens and is cancelled.
+        // My reservation is listed (also on EventosPage when pushed), opens and is cancelled.
         [Fact]
         public void ResidentCancelsHisReservation()
         {
@@ -237,7 +237,7 @@ namespace DradeVo.App.Tests
             lock (s.Store) Assert.Null(s.Store.Find("Eventos", "IdEvento", 1));
         }
 
-        // J26: a restaurant tab is opened at an area and the restaurant user finds it in his list.
+        // A restaurant tab is opened at an area and the restaurant user finds it in his list.
         [Fact]
         public void ResidentOpensARestaurantTab()
         {

@@ -15,7 +15,7 @@ using Xunit;
 
 namespace DradeVo.App.Tests
 {
-    /// <summary>Announcements, fines, assemblies, directories, documents and the information pages (J34–J45).</summary>
+    /// <summary>Announcements, fines, assemblies, directories, documents and the information pages.</summary>
     public class ComunicadosTests
     {
         internal static IEnumerable<Element> Descendants(Element e)
@@ -60,7 +60,7 @@ namespace DradeVo.App.Tests
             }
         }
 
-        // J34: the emergency tile dials the residential's number; a residential without one keeps no other's.
+        // The emergency tile dials the residential's number; a residential without one keeps no other's.
         [Fact]
         public void EmergencyTileDialsTheResidentialNumber()
         {
@@ -77,7 +77,7 @@ namespace DradeVo.App.Tests
             Assert.Equal("tel:", s.Host.OpenedUris.Last().ToString());
         }
 
-        // J35: the newsletter tile opens the residential's newsletter in WebViewPage.
+        // The newsletter tile opens the residential's newsletter in WebViewPage.
         [Fact]
         public void NewsletterTileOpensTheNewsletter()
         {
@@ -89,7 +89,7 @@ namespace DradeVo.App.Tests
             Assert.Contains("web WebViewView: https://files.example/demo/newsletter.html", s.Page);
         }
 
-        // J35: a residential without a newsletter address shows the alert and opens nothing.
+        // A residential without a newsletter address shows the alert and opens nothing.
         [Fact]
         public void NewsletterWithoutAddressShowsTheAlert()
         {
@@ -102,7 +102,7 @@ namespace DradeVo.App.Tests
             Assert.IsType<PrincipalPage>(s.Host.CurrentPage);
         }
 
-        // J36: the blog tile opens the back-office blog of the residential.
+        // The blog tile opens the back-office blog of the residential.
         [Fact]
         public void BlogTileOpensTheResidentialBlog()
         {
@@ -113,7 +113,7 @@ namespace DradeVo.App.Tests
             Assert.Contains("/Blog/Index/1", s.Page);
         }
 
-        // J37: the announcements tab pages in as the last row appears; a deleted one is gone for good.
+        // The announcements tab pages in as the last row appears; a deleted one is gone for good.
         [Fact]
         public void AnnouncementsPageInAsTheyScrollAndOneIsDeleted()
         {
@@ -143,7 +143,7 @@ namespace DradeVo.App.Tests
             Assert.DoesNotContain(vm.Comunicados, c => c.IdNotificacion == 100);
         }
 
-        // J37: an announcement opens with its image, video and documents; the font size changes.
+        // An announcement opens with its image, video and documents; the font size changes.
         [Fact]
         public void AnnouncementOpensWithItsVideoDocumentsAndFontSize()
         {
@@ -164,7 +164,7 @@ namespace DradeVo.App.Tests
             Assert.Equal(ComunicadoFontSizes.TituloBig, s.Host.Run(() => Descendants(s.Host.CurrentPage).OfType<Label>().First(l => l.Text == "Asamblea ordinaria").FontSize));
         }
 
-        // J37: the appointment proposal is accepted; the answer is kept, so it is not offered again.
+        // The appointment proposal is accepted; the answer is kept, so it is not offered again.
         [Fact]
         public void AppointmentProposalAnswerIsKept()
         {
@@ -183,7 +183,7 @@ namespace DradeVo.App.Tests
             Assert.DoesNotContain("Contestar", s.Page);
         }
 
-        // J38: an announcement marked as a fine opens MultaPage with its photos and document.
+        // An announcement marked as a fine opens MultaPage with its photos and document.
         [Fact]
         public void FineOpensWithItsPhotosAndDocument()
         {
@@ -207,7 +207,7 @@ namespace DradeVo.App.Tests
             s.Host.TapListItem(null, 1);
         }
 
-        // J39: assembly, questionnaire, question, answer and vote; the vote is kept.
+        // Assembly, questionnaire, question, answer and vote; the vote is kept.
         [Fact]
         public void VoteInAnAssemblyIsKept()
         {
@@ -225,7 +225,7 @@ namespace DradeVo.App.Tests
             Assert.Contains("¿Aprueba la cuota extraordinaria? | Respuesta: No", s.Page);
         }
 
-        // J39: voting with no answer chosen shows its alert.
+        // Voting with no answer chosen shows its alert.
         [Fact]
         public void VoteWithoutAnswerShowsTheAlert()
         {
@@ -237,7 +237,7 @@ namespace DradeVo.App.Tests
             Assert.Equal("Seleccione una respuesta.", s.Host.Dialog.Message);
         }
 
-        // J40: the emergency phones are listed and a tap dials.
+        // The emergency phones are listed and a tap dials.
         [Fact]
         public void EmergencyPhoneIsDialed()
         {
@@ -251,7 +251,7 @@ namespace DradeVo.App.Tests
             Assert.Contains(new Uri("tel:911"), s.Host.OpenedUris);
         }
 
-        // J41: categories, providers, a provider's call, web and map links.
+        // Categories, providers, a provider's call, web and map links.
         [Fact]
         public void ServiceProviderLinksOpen()
         {
@@ -272,7 +272,7 @@ namespace DradeVo.App.Tests
             Assert.Contains(new Uri("http://maps.google.com/?daddr=20.67,-103.35"), s.Host.OpenedUris);
         }
 
-        // J41: each phone row dials its own number.
+        // Each phone row dials its own number.
         [Fact]
         public void SecondPhoneRowDialsTheSecondNumber()
         {
@@ -287,7 +287,7 @@ namespace DradeVo.App.Tests
             Assert.Equal(new Uri("tel:3322224444"), s.Host.OpenedUris.Last());
         }
 
-        // J41: providers come ten at a time; the next page loads as the last row appears.
+        // Providers come ten at a time; the next page loads as the last row appears.
         [Fact]
         public void ProvidersPageInAsTheyScroll()
         {
@@ -308,7 +308,7 @@ namespace DradeVo.App.Tests
             Assert.Contains("list: 13 items", s.Page);
         }
 
-        // J42: civil-protection documents (type 66) open in PdfPage.
+        // Civil-protection documents (type 66) open in PdfPage.
         [Fact]
         public void CivilProtectionDocumentOpens()
         {
@@ -324,7 +324,7 @@ namespace DradeVo.App.Tests
             Assert.Contains("evacuacion.pdf", s.Page);
         }
 
-        // J43: the security regulations (type 67) open in PdfPage.
+        // The security regulations (type 67) open in PdfPage.
         [Fact]
         public void SecurityRegulationOpens()
         {
@@ -338,7 +338,7 @@ namespace DradeVo.App.Tests
             Assert.Contains("reglamento_seguridad.pdf", s.Page);
         }
 
-        // J44: the privacy notice of the residential, in the language of the app.
+        // The privacy notice of the residential, in the language of the app.
         [Fact]
         public void PrivacyNoticeOpens()
         {
@@ -350,7 +350,7 @@ namespace DradeVo.App.Tests
             Assert.Contains("/documentos/1/aviso_privacidad_", s.Page);
         }
 
-        // J45: About shows the app version; the support mail reaches the host as mailto:.
+        // About shows the app version; the support mail reaches the host as mailto:.
         [Fact]
         public void AboutShowsVersionAndMailsSupport()
         {

@@ -14,7 +14,7 @@ using Xunit;
 
 namespace DradeVo.App.Tests
 {
-    /// <summary>Incidents and their chat, suggestions and hidden-defect claims (J17–J21).</summary>
+    /// <summary>Incidents and their chat, suggestions and hidden-defect claims.</summary>
     public class IncidentesTests
     {
         /// <summary>A 1x1 PNG the camera/gallery stand-in returns.</summary>
@@ -64,7 +64,7 @@ namespace DradeVo.App.Tests
             lock (s.Store) return s.Store.Find("Incidentes", "IdIncidente", id);
         }
 
-        // J17: report an incident with zone, area, description and photo; it is listed; its detail opens and a rating is kept.
+        // Report an incident with zone, area, description and photo; it is listed; its detail opens and a rating is kept.
         [Fact]
         public void ResidentReportsAnIncidentAndRatesAnAttendedOne()
         {
@@ -101,7 +101,7 @@ namespace DradeVo.App.Tests
             Assert.Empty(s.Host.Errors);
         }
 
-        // J17: the chat sends a text and an image; a message of the administration appears; older messages page in.
+        // The chat sends a text and an image; a message of the administration appears; older messages page in.
         [Fact]
         public void IncidentChatSendsTextAndImageAndPagesOlderMessages()
         {
@@ -157,7 +157,7 @@ namespace DradeVo.App.Tests
             Assert.Empty(s.Host.Errors);
         }
 
-        // J17 rule: an incident without an area is not sent.
+        // An incident without an area is not sent.
         [Fact]
         public void IncidentWithoutAreaShowsItsAlert()
         {
@@ -173,7 +173,7 @@ namespace DradeVo.App.Tests
             lock (s.Store) Assert.Equal(3, s.Store.All("Incidentes").Count());
         }
 
-        // J18: the guard reports a security incident with the GPS position; it is listed.
+        // The guard reports a security incident with the GPS position; it is listed.
         [Fact]
         public void GuardReportsASecurityIncidentWithItsPosition()
         {
@@ -198,7 +198,7 @@ namespace DradeVo.App.Tests
             TieneDosFotos(s, nuevo, primera);
         }
 
-        // J19: a suggestion with its text and photo is stored on the server.
+        // A suggestion with its text and photo is stored on the server.
         [Fact]
         public void ResidentSendsASuggestion()
         {
@@ -222,7 +222,7 @@ namespace DradeVo.App.Tests
             Assert.IsNotType<SugerenciaPage>(s.Host.CurrentPage);
         }
 
-        // J20: a claim with house part and fault from the catalogue, description and photo is listed; without a fault it is refused.
+        // A claim with house part and fault from the catalogue, description and photo is listed; without a fault it is refused.
         [Fact]
         public void ResidentFilesAClaim()
         {
@@ -253,7 +253,7 @@ namespace DradeVo.App.Tests
             }
         }
 
-        // J21: accept the proposed appointment, reply to the administration, close with a rating; all show on reopening.
+        // Accept the proposed appointment, reply to the administration, close with a rating; all show on reopening.
         [Fact]
         public void ResidentFollowsAndClosesAClaim()
         {

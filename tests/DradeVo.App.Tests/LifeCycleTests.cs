@@ -13,7 +13,7 @@ using Xunit;
 
 namespace DradeVo.App.Tests
 {
-    /// <summary>App start, sleep and resume, the language on resume, push notifications (J49) and App.LogOut.</summary>
+    /// <summary>App start, sleep and resume, the language on resume, push notifications and App.LogOut.</summary>
     public class LifeCycleTests
     {
         static PushNotificationEventArgs Push(string pageToOpen, string parameters = null, string idHistorial = null)
@@ -83,7 +83,7 @@ namespace DradeVo.App.Tests
             Assert.Single(s.Host.Dialogs, d => d.Title == "Aviso");
         }
 
-        // J49: each notification opens what TabPage routes it to, whether it arrives, is picked or starts the app.
+        // Each notification opens what TabPage routes it to, whether it arrives, is picked or starts the app.
         [Theory]
         [InlineData("arrives", "solicitud", null, typeof(CuentasAsociadasListPage))]
         [InlineData("picked", "comunicado", null, typeof(ComunicadosPage))]
@@ -111,7 +111,7 @@ namespace DradeVo.App.Tests
             Assert.Empty(s.Host.Errors);
         }
 
-        // J49: a chat message notification refreshes the open chat.
+        // A chat message notification refreshes the open chat.
         [Fact]
         public void ChatNotificationRefreshesTheOpenChat()
         {

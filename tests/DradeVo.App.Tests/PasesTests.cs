@@ -10,7 +10,7 @@ using ZXing.Net.Mobile.Forms;
 
 namespace DradeVo.App.Tests
 {
-    /// <summary>Guest passes, secondary passes and exit codes (J13–J16).</summary>
+    /// <summary>Guest passes, secondary passes and exit codes.</summary>
     public class PasesTests
     {
         static JObject Pase(AppSession s, string nombre)
@@ -33,7 +33,7 @@ namespace DradeVo.App.Tests
             s.Host.Type("EntryInvitadoApm", apellidoM);
         }
 
-        // J13: a guest pass for a date range (Los Olivos: mode 145, 10 passes a month); it is stored and listed and the remaining passes drop by its days.
+        // A guest pass for a date range (Los Olivos: mode 145, 10 passes a month); it is stored and listed and the remaining passes drop by its days.
         [Fact]
         public void ResidentCreatesAGuestPassForARangeAndHasFewerPassesLeft()
         {
@@ -65,7 +65,7 @@ namespace DradeVo.App.Tests
             Assert.Empty(s.Host.Errors);
         }
 
-        // J13 rule: a pass with no guest name is not sent.
+        // A pass with no guest name is not sent.
         [Fact]
         public void GuestPassWithoutANameShowsItsAlert()
         {
@@ -79,7 +79,7 @@ namespace DradeVo.App.Tests
             lock (s.Store) Assert.Equal(3, s.Store.All("PasesInvitado").Count());
         }
 
-        // J13 rule: with no passes left the app says so (a new one would have a cost) and, declined, nothing is stored.
+        // With no passes left the app says so (a new one would have a cost) and, declined, nothing is stored.
         [Fact]
         public void WithNoPassesLeftTheAppSaysSo()
         {
@@ -100,7 +100,7 @@ namespace DradeVo.App.Tests
             Assert.IsType<NuevoPaseInvitadoPage>(s.Host.CurrentPage);
         }
 
-        // J13 rule: the last pass left may be used.
+        // The last pass left may be used.
         [Fact]
         public void TheLastPassLeftCanBeUsed()
         {
@@ -122,7 +122,7 @@ namespace DradeVo.App.Tests
             Assert.NotNull(Pase(s, "Eva Gil Mora"));
         }
 
-        // J14: open a pass (its QR is its code), share it (text and image), unmark it as favourite, renew an expired one for a range, delete it.
+        // Open a pass (its QR is its code), share it (text and image), unmark it as favourite, renew an expired one for a range, delete it.
         [Fact]
         public void ResidentManagesHisGuestPasses()
         {
@@ -166,7 +166,7 @@ namespace DradeVo.App.Tests
             Assert.Empty(s.Host.Errors);
         }
 
-        // J14 rule: where passes last one day (Bosque Real, mode 144), renewing asks no dates: the pass is for today.
+        // Where passes last one day (Bosque Real, mode 144), renewing asks no dates: the pass is for today.
         [Fact]
         public void OneDayPassIsRenewedForToday()
         {
@@ -181,7 +181,7 @@ namespace DradeVo.App.Tests
             Assert.False(s.Host.Run(() => s.Host.CurrentPage.FindByName<Grid>("RenovacionView").IsVisible));
         }
 
-        // J15: a secondary pass (type 149) from its tile: created without destination area, listed and opened.
+        // A secondary pass (type 149) from its tile: created without destination area, listed and opened.
         [Fact]
         public void ResidentCreatesAndOpensASecondaryPass()
         {
@@ -205,7 +205,7 @@ namespace DradeVo.App.Tests
             Assert.Equal((string)pase["Hash"], Qr(s));
         }
 
-        // J15 rule: a pass the server refuses keeps the name as typed, so once the date is mended it is stored once.
+        // A pass the server refuses keeps the name as typed, so once the date is mended it is stored once.
         [Fact]
         public void RefusedPassSavedAgainKeepsTheGuestsName()
         {
@@ -224,7 +224,7 @@ namespace DradeVo.App.Tests
             Assert.NotNull(Pase(s, "Eva Gil Mora"));
         }
 
-        // J16: each exit code (for me, Uber/taxi, guest drop-off) shows a code the server issued; when it runs out the page closes.
+        // Each exit code (for me, Uber/taxi, guest drop-off) shows a code the server issued; when it runs out the page closes.
         [Fact]
         public void ExitCodesShowTheServersCodeAndCloseWhenTheyExpire()
         {
@@ -248,7 +248,7 @@ namespace DradeVo.App.Tests
             Assert.IsType<PaseSalidaPage>(s.Host.CurrentPage);
         }
 
-        // J16 rule: permission 31 alone shows the code for me.
+        // Permission 31 alone shows the code for me.
         [Fact]
         public void ExitCodeForMeShowsWithItsPermissionAlone()
         {
@@ -260,7 +260,7 @@ namespace DradeVo.App.Tests
             lock (s.Store) Assert.Equal("ParaMi", (string)s.Store.All("Codigos").Last()["Tipo"]);
         }
 
-        // J16: CodigoAccesoPage, which nothing opens, shows a code the server issued when pushed.
+        // CodigoAccesoPage, which nothing opens, shows a code the server issued when pushed.
         [Fact]
         public void AccessCodePageShowsAServerCodeWhenPushed()
         {

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace DradeVo.App.Tests
 {
-    /// <summary>Domestic staff, pets, objects and access authorisations (J27–J33).</summary>
+    /// <summary>Domestic staff, pets, objects and access authorisations.</summary>
     public class PersonalTests
     {
         static JObject Registro(AppSession s, string nombre)
@@ -21,7 +21,7 @@ namespace DradeVo.App.Tests
             s.Host.Answer(origen);
         }
 
-        // J27: register staff with photo, both sides of the ID, proof of address, notifications and the signed letter; edit it; delete it from the list.
+        // Register staff with photo, both sides of the ID, proof of address, notifications and the signed letter; edit it; delete it from the list.
         [Fact]
         public void ResidentRegistersEditsAndDeletesStaff()
         {
@@ -65,7 +65,7 @@ namespace DradeVo.App.Tests
             Assert.Empty(s.Host.Errors);
         }
 
-        // J27 rules: staff with no name, or with no photo, shows its alert and is not sent.
+        // Staff with no name, or with no photo, shows its alert and is not sent.
         [Fact]
         public void StaffWithoutNameOrPhotoShowsItsAlert()
         {
@@ -85,7 +85,7 @@ namespace DradeVo.App.Tests
             Assert.Null(Registro(s, "Carmen Díaz"));
         }
 
-        // J28: a staff member's work days and hours are kept and shown again.
+        // A staff member's work days and hours are kept and shown again.
         [Fact]
         public void StaffScheduleIsKeptAndShownAgain()
         {
@@ -109,7 +109,7 @@ namespace DradeVo.App.Tests
             Assert.Equal("13:30:00", (string)Registro(s, "Rosa Martínez")["HoraFinSabado"]);
         }
 
-        // J29: suspend a staff member, reactivate her, then remove her for good; the state is kept on the server and shown in the list.
+        // Suspend a staff member, reactivate her, then remove her for good; the state is kept on the server and shown in the list.
         [Fact]
         public void StaffIsSuspendedReactivatedAndRemoved()
         {
@@ -143,7 +143,7 @@ namespace DradeVo.App.Tests
             Assert.DoesNotContain("Rosa Martínez", s.Page);
         }
 
-        // J30: a guest pass for a staff member (a provider) from PersonalPage is created and opens in PaseInvitadoPage.
+        // A guest pass for a staff member (a provider) from PersonalPage is created and opens in PaseInvitadoPage.
         [Fact]
         public void GuestPassForAStaffMemberOpens()
         {
@@ -178,7 +178,7 @@ namespace DradeVo.App.Tests
             Assert.Empty(s.Host.Errors);
         }
 
-        // J31: a pet is added with its photo and vaccines, edited and deleted.
+        // A pet is added with its photo and vaccines, edited and deleted.
         [Fact]
         public void ResidentAddsEditsAndDeletesAPet()
         {
@@ -211,7 +211,7 @@ namespace DradeVo.App.Tests
             Assert.Null(Registro(s, "Michi"));
         }
 
-        // J32: an object leaves with three photos and a carrier chosen from the staff; it is listed and deleted.
+        // An object leaves with three photos and a carrier chosen from the staff; it is listed and deleted.
         [Fact]
         public void ResidentAuthorisesAnObjectCarriedByStaff()
         {
@@ -245,7 +245,7 @@ namespace DradeVo.App.Tests
             Assert.DoesNotContain("Televisión", s.Page);
         }
 
-        // J33: an access authorisation with service type and provider from the server's catalogues, access form and photo; listed, opened, deleted.
+        // An access authorisation with service type and provider from the server's catalogues, access form and photo; listed, opened, deleted.
         [Fact]
         public void ResidentAuthorisesAnAccessOpensAndDeletesIt()
         {
@@ -280,7 +280,7 @@ namespace DradeVo.App.Tests
             Assert.DoesNotContain("Poda de árboles", s.Page);
         }
 
-        // J33 rule: an authorisation without a service is not sent.
+        // An authorisation without a service is not sent.
         [Fact]
         public void AccessWithoutServiceShowsItsAlert()
         {

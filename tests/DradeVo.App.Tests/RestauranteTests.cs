@@ -11,7 +11,7 @@ using ZXing.Net.Mobile.Forms;
 
 namespace DradeVo.App.Tests
 {
-    /// <summary>Visit search, SoftRestaurant, food orders and devices (J46–J48, J50, J51).</summary>
+    /// <summary>Visit search, SoftRestaurant, food orders and devices.</summary>
     public class RestauranteTests
     {
         static void Push(AppSession s, Page page) => s.Host.Run(() => s.Host.CurrentPage.Navigation.PushAsync(page));
@@ -34,7 +34,7 @@ namespace DradeVo.App.Tests
             s.Host.Type("Escriba la marca del carro", "Nissan");
         }
 
-        // J46: the guard finds a seeded visit by resident, dates, gate and car, and opens it with its photos.
+        // The guard finds a seeded visit by resident, dates, gate and car, and opens it with its photos.
         [Fact]
         public void GuardFindsAVisitAndOpensIt()
         {
@@ -54,7 +54,7 @@ namespace DradeVo.App.Tests
             Assert.IsType<ImagenPage>(s.Host.CurrentPage);
         }
 
-        // J46: the search asks for the end date until one is chosen.
+        // The search asks for the end date until one is chosen.
         [Fact]
         public void VisitSearchWithoutEndDateShowsTheAlert()
         {
@@ -84,7 +84,7 @@ namespace DradeVo.App.Tests
             s.Host.Tap("GridLectorQr");
         }
 
-        // J47: the restaurant user scans a guest's pass and opens an account; the account is stored.
+        // The restaurant user scans a guest's pass and opens an account; the account is stored.
         [Fact]
         public void ScannedQrOpensAnAccount()
         {
@@ -120,7 +120,7 @@ namespace DradeVo.App.Tests
             }
         }
 
-        // J47: a code that is no pass or access code is refused.
+        // A code that is no pass or access code is refused.
         [Fact]
         public void UnknownQrIsRefused()
         {
@@ -143,7 +143,7 @@ namespace DradeVo.App.Tests
             }
         }
 
-        // J48: an account that did not open is resent, and then shows as open.
+        // An account that did not open is resent, and then shows as open.
         [Fact]
         public void FailedAccountIsResent()
         {
@@ -161,7 +161,7 @@ namespace DradeVo.App.Tests
             Assert.True(vm.Cuentas.Single(c => c.Id == 2).AbrioCorrectamente);
         }
 
-        // J48: an account that opened is not resent.
+        // An account that opened is not resent.
         [Fact]
         public void OpenAccountIsNotResent()
         {
@@ -184,7 +184,7 @@ namespace DradeVo.App.Tests
             s.Host.TapListItem(null, 1);   // Tacos de arrachera
         }
 
-        // J50: a dish with its side dishes and instructions goes into the cart (TabPage opens it), the cart is
+        // A dish with its side dishes and instructions goes into the cart (TabPage opens it), the cart is
         // edited and confirmed, and the order shows in my orders with its state.
         [Fact]
         public void FoodOrderGoesFromCartToMyOrders()
@@ -235,7 +235,7 @@ namespace DradeVo.App.Tests
             Assert.DoesNotContain("Maíz", s.Page);
         }
 
-        // J50: a required side dish must be chosen before the dish goes into the cart.
+        // A required side dish must be chosen before the dish goes into the cart.
         [Fact]
         public void DishWithoutRequiredSideShowsTheAlert()
         {
@@ -257,7 +257,7 @@ namespace DradeVo.App.Tests
             Assert.Equal("El platillo no existe.", s.Host.Dialog?.Message);
         }
 
-        // J51: a device is unlocked from HardwarePage and the state is kept.
+        // A device is unlocked from HardwarePage and the state is kept.
         [Fact]
         public void DeviceStateIsKept()
         {

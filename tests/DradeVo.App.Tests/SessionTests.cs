@@ -6,7 +6,7 @@ namespace DradeVo.App.Tests
 {
     public class SessionTests
     {
-        // J01: the resident logs in, picks one of his two residentials and sees the tabs his permissions allow.
+        // The resident logs in, picks one of his two residentials and sees the tabs his permissions allow.
         [Fact]
         public void ResidentLogsInAndSeesHisTabs()
         {
@@ -19,7 +19,7 @@ namespace DradeVo.App.Tests
             Assert.Empty(s.Host.Errors);
         }
 
-        // J04: log out from the profile tab; after the confirmation the app is back on WelcomeView.
+        // Log out from the profile tab; after the confirmation the app is back on WelcomeView.
         [Fact]
         public void LogOutFromProfileBringsBackTheLoginPage()
         {

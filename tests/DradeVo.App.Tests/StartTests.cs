@@ -12,10 +12,10 @@ using Xunit;
 
 namespace DradeVo.App.Tests
 {
-    /// <summary>J01 log in and J04 log out, and every page the tabs, tiles and lists open.</summary>
+    /// <summary>Log in and log out, and every page the tabs, tiles and lists open.</summary>
     public class StartTests
     {
-        // J01: an empty user name is refused before anything is sent.
+        // An empty user name is refused before anything is sent.
         [Fact]
         public void EmptyUserNameShowsItsAlert()
         {
@@ -26,7 +26,7 @@ namespace DradeVo.App.Tests
             Assert.IsType<WelcomeView>(s.Host.CurrentPage);
         }
 
-        // J01: a wrong password shows the server's message and stays on the login page.
+        // A wrong password shows the server's message and stays on the login page.
         [Fact]
         public void WrongPasswordShowsTheServersMessage()
         {
@@ -54,7 +54,7 @@ namespace DradeVo.App.Tests
             Assert.Equal("", Settings.Token);
         }
 
-        // J01: with "remember password" on, the next start logs in by itself.
+        // With "remember password" on, the next start logs in by itself.
         [Fact]
         public void RememberedPasswordLogsInOnTheNextStart()
         {
@@ -67,7 +67,7 @@ namespace DradeVo.App.Tests
             Assert.Empty(s.Host.Errors);
         }
 
-        // J01: the restaurant user sees only the SoftRestaurant tab and Perfil; the guard what his permissions allow.
+        // The restaurant user sees only the SoftRestaurant tab and Perfil; the guard what his permissions allow.
         [Theory]
         [InlineData("restaurante@demo.example", "Resta123", "tabs: *Home* | Perfil", "SoftRestaurantMainPage")]
         [InlineData("guardia@demo.example", "Guardia123", "tabs: *Home* | Comunicados | Más | Perfil", "PrincipalPage")]
@@ -82,7 +82,7 @@ namespace DradeVo.App.Tests
                 Assert.Equal(new[] { "GridIncidentes", "GridEmergencia" }, Tiles(s.Page));
         }
 
-        // J04: log out from the side menu; the server forgets the token.
+        // Log out from the side menu; the server forgets the token.
         [Fact]
         public void LogOutFromTheSideMenuEndsTheSession()
         {
