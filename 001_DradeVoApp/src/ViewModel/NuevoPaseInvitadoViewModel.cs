@@ -190,7 +190,7 @@ namespace DradeVo.App.ViewModel
 
             PaseLimit = etiquetasModel.GetEtiqueta(6) ?? "";
 
-            if (Settings.IdModalidadDuracionPasesInvitado == 144)
+            if (Settings.IdModalidadDuracionPasesInvitado == (int)Enumerators.ModalidadDuracionPasesInvitado.MismoDia)
             {
                 FechaFinVisible = false;
                 FechaInicioText = resmgr.GetString("Fecha", ci);

@@ -203,7 +203,7 @@ namespace DradeVo.App.ViewModel
 
             PaseInvitado = new Entities.PaseInvitado();
 
-            FechaFinVisible = Settings.IdModalidadDuracionPasesInvitado == 145;
+            FechaFinVisible = Settings.IdModalidadDuracionPasesInvitado == (int)Enumerators.ModalidadDuracionPasesInvitado.RangoFechas;
 
             IsVisibleSwitchNotificacion = true;
             IsVisibleSwitchCartaResponsiva = true;
