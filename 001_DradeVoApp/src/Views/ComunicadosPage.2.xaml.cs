@@ -32,17 +32,17 @@ namespace DradeVo.App.Views
             var resources = new ResourceDictionary ();
             ComunicadosContent.Resources = resources;
 
-            var conImagenLoader = new cz { root = ComunicadosContent };
+            var conImagenLoader = new ConImagenLoader { root = ComunicadosContent };
             var comunicadoConImagen = new DataTemplate (conImagenLoader.LoadDataTemplate);
             conImagenLoader.parentValues = new object[] { comunicadoConImagen, resources, ComunicadosContent };
             resources.Add ("ComunicadoConImagen", comunicadoConImagen);
 
-            var sinImagenLoader = new da { root = ComunicadosContent };
+            var sinImagenLoader = new SinImagenLoader { root = ComunicadosContent };
             var comunicadoSinImagen = new DataTemplate (sinImagenLoader.LoadDataTemplate);
             sinImagenLoader.parentValues = new object[] { comunicadoSinImagen, resources, ComunicadosContent };
             resources.Add ("ComunicadoSinImagen", comunicadoSinImagen);
 
-            var cgbLoader = new db { root = ComunicadosContent };
+            var cgbLoader = new CgbLoader { root = ComunicadosContent };
             var comunicadosCGB = new DataTemplate (cgbLoader.LoadDataTemplate);
             cgbLoader.parentValues = new object[] { comunicadosCGB, resources, ComunicadosContent };
             resources.Add ("ComunicadosCGB", comunicadosCGB);

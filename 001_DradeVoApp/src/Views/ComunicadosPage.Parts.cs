@@ -10,21 +10,21 @@ namespace DradeVo.App.Views
         private Label LabelNombre;
         private ListView comunicadosListView;
 
-        private sealed class cz
+        private sealed class ConImagenLoader
         {
             public ComunicadosPage root;
             public object[] parentValues;
             public object LoadDataTemplate() => root.CreateComunicadoCell();
         }
 
-        private sealed class da
+        private sealed class SinImagenLoader
         {
             public ComunicadosPage root;
             public object[] parentValues;
             public object LoadDataTemplate() => new ComunicadoItemTemplate(root).LoadDataTemplate();
         }
 
-        private sealed class db
+        private sealed class CgbLoader
         {
             public ComunicadosPage root;
             public object[] parentValues;
