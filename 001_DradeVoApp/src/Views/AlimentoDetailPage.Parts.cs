@@ -2,7 +2,7 @@ using Xamarin.Forms;
 
 namespace DradeVo.App.Views
 {
-    // The template loaders that AlimentoDetailPage.2's InitializeComponent names, each handing on to the piece that builds it.
+    // The template loaders that AlimentoDetailPage.InitializeComponent.cs names, each handing on to the piece that builds it.
     public partial class AlimentoDetailPage
     {
         private object LoadHeaderTemplate() => CreateAlimentoTemplate().CreateContent();

@@ -2,7 +2,7 @@ using Xamarin.Forms;
 
 namespace DradeVo.App.Views
 {
-    // The named elements and template loaders that ComunicadosPage.2's InitializeComponent uses.
+    // The named elements and template loaders that ComunicadosPage.InitializeComponent.cs uses.
     public partial class ComunicadosPage
     {
         private ContentPage ComunicadosContent;

@@ -2,7 +2,7 @@ using Xamarin.Forms;
 
 namespace DradeVo.App.Views
 {
-    // The named elements that NuevoEventoPage.2's InitializeComponent assigns.
+    // The named elements that NuevoEventoPage.InitializeComponent.cs assigns.
     public partial class NuevoEventoPage
     {
         private Picker ZonasPicker, AreasPicker, Reserva, RecursoPicker;

@@ -2,7 +2,7 @@ using Xamarin.Forms;
 
 namespace DradeVo.App.Views
 {
-    // The named elements that NuevoIncidentePage.2's InitializeComponent assigns.
+    // The named elements that NuevoIncidentePage.InitializeComponent.cs assigns.
     public partial class NuevoIncidentePage
     {
         private Label LabelZona, LabelArea, LabelDescripcion;

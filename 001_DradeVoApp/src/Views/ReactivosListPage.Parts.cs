@@ -4,8 +4,8 @@ using Xamarin.Forms;
 
 namespace DradeVo.App.Views
 {
-    // The page layout: the question header of ReactivosListPage.2, the answers with the item template of
-    // ReactivosListPage.3, and the button that sends the vote.
+    // The page layout: the question header of ReactivosListPage.HeaderTemplate.cs, the answers with the item template of
+    // ReactivosListPage.ItemTemplate.cs, and the button that sends the vote.
     public partial class ReactivosListPage
     {
         private void InitializeComponent()
