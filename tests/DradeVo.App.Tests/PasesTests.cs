@@ -166,6 +166,21 @@ namespace DradeVo.App.Tests
             Assert.Empty(s.Host.Errors);
         }
 
+        // A renewal's start date may move from tomorrow to weeks ahead.
+        [Fact]
+        public void RenewalStartDateMovesWeeksAhead()
+        {
+            using var s = new AppSession();
+            s.Login();
+            s.Host.Tap("GridPaseInvitado");
+            s.Host.TapListItem(null, 1);
+            s.Host.Tap("Renovar");
+            s.Host.SetDate("DpFecha", DateTime.Today.AddDays(1));
+            s.Host.SetDate("DpFecha", DateTime.Today.AddDays(25));
+
+            Assert.Empty(s.Host.Errors);
+        }
+
         // Where passes last one day (Bosque Real, mode 144), renewing asks no dates: the pass is for today.
         [Fact]
         public void OneDayPassIsRenewedForToday()

@@ -124,8 +124,16 @@ namespace DradeVo.App.Views
             if (sender is DatePicker dpFrom)
             {
                 var d = dpFrom.Date;
-                DpFechaFin.MinimumDate = d;
-                DpFechaFin.MaximumDate = d.AddDays(10);
+                if (d < DpFechaFin.MinimumDate)
+                {
+                    DpFechaFin.MinimumDate = d;
+                    DpFechaFin.MaximumDate = d.AddDays(10);
+                }
+                else
+                {
+                    DpFechaFin.MaximumDate = d.AddDays(10);
+                    DpFechaFin.MinimumDate = d;
+                }
             }
         }
 
