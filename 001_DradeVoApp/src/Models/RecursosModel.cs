@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 
@@ -17,9 +18,9 @@ namespace DradeVo.App.Models
             {
                 { "idArea", idArea },
                 { "fechaInicio", fechaInicio.ToString("yyyy-MM-dd")},
-                { "horaInicio", fechaInicio.ToString("HH:mm")},
+                { "horaInicio", fechaInicio.ToString("HH:mm", CultureInfo.InvariantCulture)},
                 { "fechaFin", fechaFin.ToString("yyyy-MM-dd")},
-                { "horaFin", fechaFin.ToString("HH:mm")}
+                { "horaFin", fechaFin.ToString("HH:mm", CultureInfo.InvariantCulture)}
             };
 
             var res = await model.GetAsync(queryStrings);

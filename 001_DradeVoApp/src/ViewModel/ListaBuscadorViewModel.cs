@@ -1,6 +1,7 @@
 using DradeVo.App.Entities;
 using DradeVo.App.Models;
 using System;
+using System.Globalization;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
@@ -58,7 +59,7 @@ namespace DradeVo.App.ViewModel
             IsLoading = true;
 
             VisitaModel newRestService = new VisitaModel();
-            var response = await newRestService.GetAsync(Busqueda.FechaEntrada.Value.ToString("dd/MM/yyyy"), Busqueda.FechaSalida.Value.ToString("dd/MM/yyyy"), (Busqueda.Id == null ? 0 : Convert.ToInt32(Busqueda.Id)), Busqueda.IdAcceso, Busqueda.PersonaVisita, Busqueda.Marca, Busqueda.Color, Busqueda.Placa, Busqueda.Tarjeton);
+            var response = await newRestService.GetAsync(Busqueda.FechaEntrada.Value.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture), Busqueda.FechaSalida.Value.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture), (Busqueda.Id == null ? 0 : Convert.ToInt32(Busqueda.Id)), Busqueda.IdAcceso, Busqueda.PersonaVisita, Busqueda.Marca, Busqueda.Color, Busqueda.Placa, Busqueda.Tarjeton);
             var result = response;
             ListVisitas = new ObservableCollection<Busqueda>();
 
