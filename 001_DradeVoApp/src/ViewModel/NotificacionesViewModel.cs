@@ -63,7 +63,8 @@ namespace DradeVo.App.ViewModel
 
         public async Task Buscar()
         {
-            Notificaciones = new ObservableCollection<Notificacion>();
+            var lista = new ObservableCollection<Notificacion>();
+            Notificaciones = lista;
             IsLoading = true;
             var model = new NotificacionesModel();
             var result = await model.GetListAsync(0, 10);
@@ -83,7 +84,7 @@ namespace DradeVo.App.ViewModel
 
                     foreach (var itemMultas in result.Result)
                     {
-                        this.Notificaciones.Add(itemMultas);
+                        lista.Add(itemMultas);
                     }
                 }
                 IsLoading = false;

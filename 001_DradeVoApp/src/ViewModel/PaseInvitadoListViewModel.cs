@@ -127,7 +127,8 @@ namespace DradeVo.App.ViewModel
         public async Task Buscar()
         {
 
-            PaseInvitado = new ObservableCollection<PaseInvitado>();
+            var lista = new ObservableCollection<PaseInvitado>();
+            PaseInvitado = lista;
             IsLoading = true;
 
             var paseInvitadoLista = new PaseInvitadoListaModel();
@@ -145,7 +146,7 @@ namespace DradeVo.App.ViewModel
                     SinPasesInvitado = result.Result.Count == 0;
                     foreach (var r in result.Result)
                     {
-                        PaseInvitado.Add(r);
+                        lista.Add(r);
                     }
                 }
 
