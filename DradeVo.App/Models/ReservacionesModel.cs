@@ -29,8 +29,7 @@ namespace DradeVo.App.Models
         public async Task<RootObject<List<Evento>>> GetListAsync()
         {
             var res = new RootObject<List<Evento>>();
-            using (var client = new HttpClient())
-            {
+            var client = new HttpClient();
 
             client.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", Settings.Token);
             client.DefaultRequestHeaders.AcceptLanguage.Add(new System.Net.Http.Headers.StringWithQualityHeaderValue(_cultureInfo.TwoLetterISOLanguageName));
@@ -60,6 +59,9 @@ namespace DradeVo.App.Models
                 res.Error = true;
                 res.ErrorDescription = ex.ToString().Contains("ConnectFailure") || ex.ToString().Contains("NameResolutionFailure") ? Messages.ConnectFailure : ex.Message;
             }
+            finally
+            {
+                client.Dispose();
             }
             return res;
         }
