@@ -586,6 +586,11 @@ namespace DradeVo.App.ViewModel
             ResourceManager resmgr = new ResourceManager("DradeVo.App.Resources.AppResources", typeof(TranslateExtension).GetTypeInfo().Assembly);
             CultureInfo ci = CrossMultilingual.Current.CurrentCultureInfo;
 
+            if (SelectedZona == null)
+            {
+                await Application.Current.MainPage.DisplayAlert(resmgr.GetString("Error", ci), resmgr.GetString("SeleccioneZona", ci), "OK");
+                return;
+            }
             if (string.IsNullOrWhiteSpace(Incidente.Descripcion))
             {
                 await Application.Current.MainPage.DisplayAlert(resmgr.GetString("Error", ci), resmgr.GetString("IngreseUnaDescripción", ci), "OK");

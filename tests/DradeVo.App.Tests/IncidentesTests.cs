@@ -198,6 +198,22 @@ namespace DradeVo.App.Tests
             TieneDosFotos(s, nuevo, primera);
         }
 
+        // The guard's zones all have a parent, so none is chosen at first: saving asks for one.
+        [Fact]
+        public void SecurityIncidentWithoutZoneAsksForOne()
+        {
+            using var s = new AppSession();
+            s.Login("guardia@demo.example", "Guardia123");
+            s.Host.Tap("GridIncidentes");
+            s.Host.Tap("NUEVO INCIDENTE");
+            s.Host.Type("EntryDescripcion", "Puerta del acceso abierta");
+            s.Host.Tap("GUARDAR INCIDENTE");
+
+            Assert.Equal("Seleccione una zona", s.Host.Dialog?.Message);
+            Assert.Empty(s.Host.Errors);
+            lock (s.Store) Assert.Equal(3, s.Store.All("Incidentes").Count());
+        }
+
         // A suggestion with its text and photo is stored on the server.
         [Fact]
         public void ResidentSendsASuggestion()
