@@ -81,8 +81,8 @@ namespace DradeVo.App.ViewModel
                 }
                 else
                 {
-                    Persona = result.Result;
-                    Persona.IdRegistro = result.Result.IdRegistro;
+                    Persona = result.Result ?? Persona;
+                    Persona.IdRegistro = this.IdRegistro;
                     IsEnabled = Persona.IsEditable;
                     if (result.Result != null)
                     {
@@ -216,7 +216,7 @@ namespace DradeVo.App.ViewModel
                     }
                     else
                     {
-                        Persona.HoraFinLunes = Persona.HoraFinLunes.Value.Hours <= 0 ? Persona.HoraFinLunes.Value.Add(new TimeSpan(23, 59, 59)) : Persona.HoraFinLunes;
+                        Persona.HoraFinLunes = Persona.HoraFinLunes.Value.Hours <= 0 ? new TimeSpan(23, 59, 59) : Persona.HoraFinLunes;
                     }
                 }
             }
@@ -244,7 +244,7 @@ namespace DradeVo.App.ViewModel
                     }
                     else
                     {
-                        Persona.HoraFinMartes = Persona.HoraFinMartes.Value.Hours <= 0 ? Persona.HoraFinMartes.Value.Add(new TimeSpan(23, 59, 59)) : Persona.HoraFinMartes;
+                        Persona.HoraFinMartes = Persona.HoraFinMartes.Value.Hours <= 0 ? new TimeSpan(23, 59, 59) : Persona.HoraFinMartes;
                     }
                 }
             }
@@ -272,7 +272,7 @@ namespace DradeVo.App.ViewModel
                     }
                     else
                     {
-                        Persona.HoraFinMiercoles = Persona.HoraFinMiercoles.Value.Hours <= 0 ? Persona.HoraFinMiercoles.Value.Add(new TimeSpan(23, 59, 59)) : Persona.HoraFinMiercoles;
+                        Persona.HoraFinMiercoles = Persona.HoraFinMiercoles.Value.Hours <= 0 ? new TimeSpan(23, 59, 59) : Persona.HoraFinMiercoles;
                     }
                 }
             }
@@ -300,7 +300,7 @@ namespace DradeVo.App.ViewModel
                     }
                     else
                     {
-                        Persona.HoraFinJueves = Persona.HoraFinJueves.Value.Hours <= 0 ? Persona.HoraFinJueves.Value.Add(new TimeSpan(23, 59, 59)) : Persona.HoraFinJueves;
+                        Persona.HoraFinJueves = Persona.HoraFinJueves.Value.Hours <= 0 ? new TimeSpan(23, 59, 59) : Persona.HoraFinJueves;
                     }
                 }
             }
@@ -328,7 +328,7 @@ namespace DradeVo.App.ViewModel
                     }
                     else
                     {
-                        Persona.HoraFinViernes = Persona.HoraFinViernes.Value.Hours <= 0 ? Persona.HoraFinViernes.Value.Add(new TimeSpan(23, 59, 59)) : Persona.HoraFinViernes;
+                        Persona.HoraFinViernes = Persona.HoraFinViernes.Value.Hours <= 0 ? new TimeSpan(23, 59, 59) : Persona.HoraFinViernes;
                     }
                 }
             }
@@ -355,7 +355,7 @@ namespace DradeVo.App.ViewModel
                     }
                     else
                     {
-                        Persona.HoraFinSabado = Persona.HoraFinSabado.Value.Hours <= 0 ? Persona.HoraFinSabado.Value.Add(new TimeSpan(23, 59, 59)) : Persona.HoraFinSabado;
+                        Persona.HoraFinSabado = Persona.HoraFinSabado.Value.Hours <= 0 ? new TimeSpan(23, 59, 59) : Persona.HoraFinSabado;
                     }
                 }
             }
@@ -383,7 +383,7 @@ namespace DradeVo.App.ViewModel
                     }
                     else
                     {
-                        Persona.HoraFinDomingo = Persona.HoraFinDomingo.Value.Hours <= 0 ? Persona.HoraFinDomingo.Value.Add(new TimeSpan(23, 59, 59)) : Persona.HoraFinDomingo;
+                        Persona.HoraFinDomingo = Persona.HoraFinDomingo.Value.Hours <= 0 ? new TimeSpan(23, 59, 59) : Persona.HoraFinDomingo;
                     }
                 }
             }

@@ -107,6 +107,17 @@ namespace DradeVo.App.Tests
             Assert.Contains("switch SwitchTrabajoLunes: off", s.Page);
             Assert.Contains("switch SwitchTrabajoSabado: on\ntime TpHoraInicioSabado: 09:00\nlabel: -\ntime TpHoraFinSabado: 13:30", s.Page.Replace("\r", ""));
             Assert.Equal("13:30:00", (string)Registro(s, "Rosa Martínez")["HoraFinSabado"]);
+
+            // A shift that ends after midnight is kept as ending at the day's end, and opens again.
+            s.Host.SetTime("TpHoraInicioSabado", new TimeSpan(18, 0, 0));
+            s.Host.SetTime("TpHoraFinSabado", new TimeSpan(0, 30, 0));
+            s.Host.Tap("GUARDAR CAMBIOS");
+            s.Host.Answer("OK");
+            s.Host.Back();
+            s.Host.Tap("ESTABLECER HORARIO");
+
+            Assert.Empty(s.Host.Errors);
+            Assert.Contains("time TpHoraInicioSabado: 18:00\nlabel: -\ntime TpHoraFinSabado: 23:59", s.Page.Replace("\r", ""));
         }
 
         // Suspend a staff member, reactivate her, then remove her for good; the state is kept on the server and shown in the list.
