@@ -257,6 +257,22 @@ namespace DradeVo.App.Tests
             Assert.Equal("El platillo no existe.", s.Host.Dialog?.Message);
         }
 
+        // One tap on a quantity's plus raises one change.
+        [Fact]
+        public void QuantityPlusRaisesOneChange()
+        {
+            using var s = new AppSession();
+            s.Login();
+            var cambios = 0;
+            var selector = new NumberSelector();
+            selector.NumberChanged += (o, e) => cambios++;
+            Push(s, new ContentPage { Content = selector });
+            s.Host.Tap("BtnPlus");
+
+            Assert.Equal(2, selector.Number);
+            Assert.Equal(1, cambios);
+        }
+
         // A device is unlocked from HardwarePage and the state is kept.
         [Fact]
         public void DeviceStateIsKept()

@@ -43,11 +43,13 @@ namespace DradeVo.App.Views.Common
 
             set
             {
+                var unchanged = Number == value;
                 SetValue(NumberProperty, value);
 
-                // Fires even when the value is unchanged, because SetValue runs the callback only
+                // Fires here only when the value is unchanged, because SetValue runs the callback
                 // on a real change.
-                NumberChanged?.Invoke(this, new NumberEventArgs() { Number = this.Number });
+                if (unchanged)
+                    NumberChanged?.Invoke(this, new NumberEventArgs() { Number = this.Number });
             }
         }
         public static BindableProperty ButtonsColorProperty =
