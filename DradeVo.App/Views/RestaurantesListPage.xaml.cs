@@ -64,6 +64,8 @@ namespace DradeVo.App.Views
 
             if (_vm != null)
             {
+                // Loads only while the list is empty, so coming back from a dish list keeps the
+                // loaded data. An empty result reloads on every appearance.
                 if (_vm.Restaurantes == null || _vm.Restaurantes.Count == 0)
                 {
                     _vm.Buscar();
