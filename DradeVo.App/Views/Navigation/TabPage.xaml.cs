@@ -222,7 +222,7 @@ namespace DradeVo.App.Views.Navigation
                         await Xamarin.Forms.Application.Current.MainPage.DisplayAlert(notificacion.Titulo, notificacion.Descripcion, "OK");
                         break;
                     case "comunicado":
-                        OpenComunicados();
+                        await OpenComunicados();
                         break;
                     case "VicioOcultoPage":
                        
@@ -287,7 +287,7 @@ namespace DradeVo.App.Views.Navigation
                     
                         break;
                     case "comunicado":
-                        OpenComunicados();
+                        await OpenComunicados();
                         break;
                     case "VicioOcultoPage":
                        
@@ -384,7 +384,7 @@ namespace DradeVo.App.Views.Navigation
             }
         }
 
-        private async void OpenComunicados()
+        private async Task OpenComunicados()
         {
             await Navigation.PopToRootAsync();
             // TabComunicados' BindingContext must be a ComunicadosViewModel. The list is refreshed
@@ -395,9 +395,7 @@ namespace DradeVo.App.Views.Navigation
 
         private async void OpenComunicado(long idNotificacion)
         {
-            await Navigation.PopToRootAsync();
-            await (TabComunicados.BindingContext as ComunicadosViewModel).Buscar();
-            SelectedItem = TabComunicados;
+            await OpenComunicados();
             await Navigation.PushAsync(new ComunicadoPage(idNotificacion));
         }
 
