@@ -78,7 +78,12 @@ namespace DradeVo.Host
             Device.SetFlowDirection(FlowDirection.LeftToRight);
             Ticker.SetDefault(new HostTicker(Ui));
             DependencyService.Register<ISystemResourcesProvider, HostSystemResources>();
+            RegisterAppServices();
+        }
 
+        /// <summary>Shows the dialogs that pages ask for through MessagingCenter, as the device's platform does (from Start on).</summary>
+        void SubscribeDialogs()
+        {
             MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (page, a) => Open(page, new HostDialog
             {
                 Kind = "alert", Title = a.Title, Message = a.Message, Accept = a.Accept, Cancel = a.Cancel,
@@ -95,7 +100,6 @@ namespace DradeVo.Host
                 Kind = "prompt", Title = a.Title, Message = a.Message, Accept = a.Accept, Cancel = a.Cancel, InitialValue = a.InitialValue,
                 Resolve = text => a.SetResult(text)
             }));
-            RegisterAppServices();
         }
 
         /// <summary>Registers the app's own platform interfaces (HostServices.cs).</summary>
@@ -117,8 +121,10 @@ namespace DradeVo.Host
         public Application Start(Func<Application> create)
         {
             lock (_dialogs) _dialogs.Clear();
-            // A new process: the push library holds no handlers of an app started before.
+            // A new process: the push library holds no handlers of an app started before, nor MessagingCenter its pages.
             Push.PushNotification.Current.Reset();
+            typeof(MessagingCenter).GetMethod("ClearSubscribers", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
+            SubscribeDialogs();
             // The UI thread has the device's culture, as on the phone: bindings write dates and amounts with it.
             Ui.Invoke(() => CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = Plugin.Multilingual.CrossMultilingual.Current.DeviceCultureInfo);
             Ui.Invoke(() => { _shown = new List<Page>(); create().SendStart(); });

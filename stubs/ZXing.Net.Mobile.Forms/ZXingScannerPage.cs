@@ -2,7 +2,6 @@
 // it reads the image file the host names with the served ZXing.Net and raises OnScanResult with what it finds.
 using System;
 using System.IO;
-using System.Threading.Tasks;
 using Xamarin.Forms;
 using ZXing.Common;
 using ZXing.Mobile;
@@ -57,20 +56,18 @@ namespace ZXing.Net.Mobile.Forms
             var ruta = HostImagePath;
             if (string.IsNullOrEmpty(ruta))
                 return;
-            Task.Run(() =>
+            // Read at once on the UI thread, so the host sees the scan as work the app is doing.
+            var resultado = Leer(ruta);
+            if (resultado == null)
+                return;
+            ScanResultDelegate h;
+            lock (bloqueo)
             {
-                var resultado = Leer(ruta);
-                if (resultado == null || !IsScanning)
-                    return;
-                ScanResultDelegate h;
-                lock (bloqueo)
-                {
-                    h = onScanResult;
-                    if (h == null)
-                        pendiente = resultado;
-                }
-                h?.Invoke(resultado);
-            });
+                h = onScanResult;
+                if (h == null)
+                    pendiente = resultado;
+            }
+            h?.Invoke(resultado);
         }
 
         Result Leer(string ruta)

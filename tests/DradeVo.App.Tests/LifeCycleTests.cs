@@ -120,6 +120,7 @@ namespace DradeVo.App.Tests
             s.Login();
             s.Host.PushStartsApp(() => new App(), Push("IncidenteChat", "{\"Id\":3,\"IdIncidente\":1}"));
             s.Host.Answer("Residencial Los Olivos");
+            IncidentesTests.Until(s, () => !((DradeVo.App.ViewModel.IncidenteChatViewModel)s.Host.CurrentPage.BindingContext).IsLoading);   // the chat's first page has loaded
             using var http = new HttpClient();
             http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", Settings.Token);
             var sent = http.PostAsync(s.Api + "/api/IncidenteChatApi", new StringContent("{\"IdIncidente\":1,\"Mensaje\":\"Ya quedó, gracias\"}", System.Text.Encoding.UTF8, "application/json")).Result;
