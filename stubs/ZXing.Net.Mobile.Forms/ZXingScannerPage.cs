@@ -18,7 +18,6 @@ namespace ZXing.Net.Mobile.Forms
         readonly MobileBarcodeScanningOptions options;
         ScanResultDelegate onScanResult;
         Result pendiente;
-        readonly object bloqueo = new object();
 
         public ZXingScannerPage(MobileBarcodeScanningOptions options = null)
         {
@@ -32,21 +31,13 @@ namespace ZXing.Net.Mobile.Forms
         {
             add
             {
-                Result r;
-                lock (bloqueo)
-                {
-                    onScanResult += value;
-                    r = pendiente;
-                    pendiente = null;
-                }
+                onScanResult += value;
+                var r = pendiente;
+                pendiente = null;
                 if (r != null)
                     value(r);
             }
-            remove
-            {
-                lock (bloqueo)
-                    onScanResult -= value;
-            }
+            remove => onScanResult -= value;
         }
 
         protected override void OnAppearing()
@@ -60,14 +51,10 @@ namespace ZXing.Net.Mobile.Forms
             var resultado = Leer(ruta);
             if (resultado == null)
                 return;
-            ScanResultDelegate h;
-            lock (bloqueo)
-            {
-                h = onScanResult;
-                if (h == null)
-                    pendiente = resultado;
-            }
-            h?.Invoke(resultado);
+            if (onScanResult == null)
+                pendiente = resultado;
+            else
+                onScanResult(resultado);
         }
 
         Result Leer(string ruta)
